@@ -1,0 +1,8 @@
+public enum ButtonSelectedVariant
+{
+	Todo,
+	Newsfeed,
+	Feed,
+	Photos,
+	Friends
+}

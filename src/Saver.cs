@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Saver {
+    public void Save(string name)
+    {
+    }
+
+   
+}

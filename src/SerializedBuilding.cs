@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class SerializedBuilding
+{
+    public int Level;
+}

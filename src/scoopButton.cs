@@ -1,0 +1,13 @@
+using System.Diagnostics.Tracing;
+using UnityEngine;
+
+public class scoopButton : MonoBehaviour {
+    void Start () {
+        // Checked once on Start. The animation and sound play only when the saved next level is
+        // exactly 6.
+        if(SaveManager.instance.m_intsData[(int) SaveData.NextLevel] == 6) {
+                GetComponent<Animator>().enabled = true;
+                    AudioManager.Main.PlayNewSound("ScoopNumber");
+        }
+   }
+}
