@@ -133,7 +133,7 @@ public class City : MonoBehaviour
             var index = _selfIndex + 1;
             if (Game.Data.GameStatus.Cities[index] != null)
                 Game.Data.GameStatus.Cities[index].Locked = false;
-            UnlockNext.Invoke(_selfIndex);
+            UnlockNext.Invoke(index);
         }
     }
 

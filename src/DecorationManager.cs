@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using StateNameSpace;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using StateNameSpace;
 
 /// <summary>
 /// m_cost is charged when this variant is applied while not yet in the unlocked list, except for

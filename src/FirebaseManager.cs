@@ -15,7 +15,7 @@ public class FirebaseManager : MonoBehaviour
     public Dictionary<string, FirebaseMessage> Messages = new Dictionary<string, FirebaseMessage>();
     public static string SEND_LIFE_MESSAGE = "Here is life for you.";
     public static string ASK_LIFE_MESSAGE = "Can you send me some life please?";
-    string dbURL = "https://game-database.example/";
+    string dbURL = Environment.GetEnvironmentVariable("GAME_DATABASE_URL") ?? "https://game-database.example/";
     public LevelData[] Levels;
 
     void Awake()
@@ -29,7 +29,7 @@ public class FirebaseManager : MonoBehaviour
         FacebookManager.Instance.OnLogin += OnFacebookLogin;
     }
 
-    void Ondestroy()
+    void OnDestroy()
     {
         FacebookManager.Instance.OnLogin -= OnFacebookLogin;
     }

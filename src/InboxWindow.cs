@@ -1,4 +1,3 @@
-using Assets.SimpleAndroidNotifications.Scripts;
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
@@ -119,7 +118,7 @@ public class InboxWindow : Window
         {
             var newCard = Instantiate(m_cardPrefab, m_cardParent);
             m_cardsList.Add(newCard.GetComponent<InboxCard>());
-            m_cardsList[identifier].SetCard(msg.Value, msg.Key);
+            m_cardsList[m_cardsList.Count - 1].SetCard(msg.Value, msg.Key);
             identifier++;
         }
     }

@@ -59,7 +59,7 @@ public class ManageLivesWindow : Window
         foreach (Friend item in friends)
         {
             m_cardsList.Add(Instantiate(m_cardPrefab, m_cardParent).GetComponent<FacebookProfileCard>());
-            m_cardsList[m_dummyInt].SetCard(item);
+            m_cardsList[m_cardsList.Count - 1].SetCard(item);
             m_dummyInt++;
 
             if (m_dummyInt > 23)

@@ -1,4 +1,3 @@
-using EvreVex.Facebook;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using EvreVex.Facebook;
 using TMPro;
 
 public class ShopWindow : Window

@@ -26,14 +26,14 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only looping clips are played here, and each replaces whatever the shared source was
-    /// playing.
+    /// A one-shot clip plays once on the shared source; a looping clip replaces whatever the
+    /// shared source was playing.
     /// </summary>
     public void PlaySound(AudioClip clip, bool loop = false)
     {
         if (!loop)
         {
-            
+            m_audioSource.PlayOneShot(clip, 1f);
         }
         else
         {

@@ -59,7 +59,7 @@ public class TaskWindow : Window
         base.OpenWindow(delay);
 
         // The reward tab (button 1) is not interactable while NextPresent is 0.
-        if (SaveManager.instance.m_intsData[(int) SaveData.NextPresent] == 0)
+        if (SaveManager.instance.m_intsData[SaveData.NextPresent] == 0)
         {
             m_mainWindowButtons[1].m_button.interactable = false;
         }
@@ -94,8 +94,8 @@ public class TaskWindow : Window
         // 400 at 35 gives 140.
         m_taskBarTransform.sizeDelta = Vector2.up * m_taskBarDefaultSizeDelta.y +
                                        Vector2.right * m_taskBarDefaultSizeDelta.x *
-                                       SaveManager.instance.m_intsData[(int) SaveData.PresentBarAmount] * .01f;
-        m_taskBarText.text = SaveManager.instance.m_intsData[(int) SaveData.PresentBarAmount] + "%";
+                                       SaveManager.instance.m_intsData[SaveData.PresentBarAmount] * .01f;
+        m_taskBarText.text = SaveManager.instance.m_intsData[SaveData.PresentBarAmount] + "%";
     }
 
     public override void OpenWindowCallback()
@@ -128,7 +128,6 @@ public class TaskWindow : Window
                 break;
             case AfterCompletingTask.PlayAnimation:
             case AfterCompletingTask.PlayDialogue:
-                Close();
                 HUDManager.instance.HideHUD();
                 break;
         }
@@ -155,10 +154,10 @@ public class TaskWindow : Window
     /// </summary>
     private IEnumerator CreateTasksCoroutine()
     {
-        if (SaveManager.instance.m_stringsData[(int) SaveData.AvailableTasks] != string.Empty)
+        if (SaveManager.instance.m_stringsData[SaveData.AvailableTasks] != string.Empty)
         {
-            string[] tasks = SaveManager.instance.m_stringsData[(int) SaveData.AvailableTasks].Split(',');
-            int taskCompleted = SaveManager.instance.m_intsData[(int) SaveData.TaskCompleted];
+            string[] tasks = SaveManager.instance.m_stringsData[SaveData.AvailableTasks].Split(',');
+            int taskCompleted = SaveManager.instance.m_intsData[SaveData.TaskCompleted];
 
             int uiPosition = 0;
             for (int i = 0; i < tasks.Length; i++)
@@ -223,8 +222,8 @@ public class TaskWindow : Window
     {
         // Progress is AmountCompletedTasks divided by the tasksToUnlock of the next present. For
         // example, 3 of 4 gives 0.75, so the bar tweens to 75% width over 2 s.
-        float finalValue = (float) SaveManager.instance.m_intsData[(int) SaveData.AmountCompletedTasks] /
-                           (float) GameManager.instance.m_presents[SaveManager.instance.m_intsData[(int) SaveData.NextPresent]].m_tasksToUnlock;
+        float finalValue = (float) SaveManager.instance.m_intsData[SaveData.AmountCompletedTasks] /
+                           (float) GameManager.instance.m_presents[SaveManager.instance.m_intsData[SaveData.NextPresent]].m_tasksToUnlock;
         m_taskBarTransform.DOSizeDelta(Vector2.up * m_taskBarDefaultSizeDelta.y +
                                        Vector2.right * m_taskBarDefaultSizeDelta.x * finalValue, 2, false);
         // The int cast truncates, so 1 of 3 is saved as 33.
@@ -238,8 +237,8 @@ public class TaskWindow : Window
         // Counts up from the previous count, floored at 0, to the new percentage. For example,
         // going from 2/4 to 3/4 counts 50 to 75.
         float value = (float) Mathf.Max(0,
-                          SaveManager.instance.m_intsData[(int) SaveData.AmountCompletedTasks] - 1) /
-                      (float) GameManager.instance.m_presents[SaveManager.instance.m_intsData[(int) SaveData.NextPresent]]
+                          SaveManager.instance.m_intsData[SaveData.AmountCompletedTasks] - 1) /
+                      (float) GameManager.instance.m_presents[SaveManager.instance.m_intsData[SaveData.NextPresent]]
                           .m_tasksToUnlock * 100;
 
         DOTween.To(() => value, x => value = x, percentage * 100, 2);
@@ -269,8 +268,8 @@ public class TaskWindow : Window
     public void GetRewardButton()
     {
         // The reward opens only when the completed count exactly equals tasksToUnlock.
-        if (SaveManager.instance.m_intsData[(int) SaveData.AmountCompletedTasks] !=
-            GameManager.instance.m_presents[SaveManager.instance.m_intsData[(int) SaveData.NextPresent]].m_tasksToUnlock)
+        if (SaveManager.instance.m_intsData[SaveData.AmountCompletedTasks] !=
+            GameManager.instance.m_presents[SaveManager.instance.m_intsData[SaveData.NextPresent]].m_tasksToUnlock)
         {
             return;
         }
@@ -361,7 +360,7 @@ public class TaskWindow : Window
                 m_friendsWindow.SetActive(true);
                 // The friends-tab tutorial is triggered each time this tab is opened while the
                 // flag is 0.
-                if (SaveManager.instance.m_intsData[(int) SaveData.FriendsArrowTutorial] == 0)
+                if (SaveManager.instance.m_intsData[SaveData.FriendsArrowTutorial] == 0)
                 {
                     TutorialManager.instance.SetTutorial((int) TutorialWindow.FriendsTab);
                 }

@@ -28,7 +28,7 @@ namespace Bank {
 			{
 				switch (resource.ResourceType)
 				{
-					case ResourceType.Gold:
+					case ResourceType.Coins:
 						Game.Data.GameStatus.GoldPoints += resource.Count;
 						break;
 				}

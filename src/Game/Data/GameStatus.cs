@@ -7,7 +7,6 @@ using System.Net;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
-using DG.DemiEditor;
 using JetBrains.Annotations;
 using MVC;
 using Server.Auth.Controllers;
@@ -28,7 +27,7 @@ public class GameStatus : MonoBehaviour
 
     private static int _initied = 0;
 
-    private static String host = "http://game-backend.example/";
+    private static String host = Environment.GetEnvironmentVariable("GAME_BACKEND_URL") ?? "http://game-backend.example/";
 
     public const String Key = "XOR_KEY_PLACEHOLDER";
 

@@ -49,7 +49,7 @@ namespace Server.Auth.Controllers
     /// with the permissions the server reports as granted, and IsHavePermission checks against that
     /// list.
     /// </summary>
-    private static readonly List<string> Permissions = new List<string> { "public_profile, user_friends" };
+    private static readonly List<string> Permissions = new List<string> { "public_profile", "user_friends" };
     private UnityAction<Dictionary<string, object>> requestPlayerInfoCallback;
 
     static FacebookController()

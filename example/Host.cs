@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// The engine's part of the game: the scene builders, the frame loop and the typed commands of
+    /// the player (one a line, a frame after each). Tests drive it the same way.
+    /// </summary>
+    public static class Host
+    {
+        public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>();
+
+        /// <summary>Registers every scene builder with the engine.</summary>
+        public static void RegisterScenes()
+        {
+            foreach (Type type in typeof(Host).Assembly.GetTypes().Where(t => t.Namespace == "Example.Scenes"))
+            {
+                MethodInfo register = type.GetMethod("Register", BindingFlags.Public | BindingFlags.Static);
+                register?.Invoke(null, null);
+            }
+            foreach (KeyValuePair<string, Action> scene in Builders)
+            {
+                Engine.RegisterScene(scene.Key, scene.Value);
+            }
+        }
+
+        public static string Execute(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                Engine.Step();
+                return string.Empty;
+            }
+            string result = string.Empty;
+            switch (words[0])
+            {
+                case "scene":
+                    SceneManager.LoadScene(words[1]);
+                    break;
+                case "click":
+                    result = Click(Need(words[1]));
+                    break;
+                case "call":
+                    result = Call(words[1], words[2], words.Skip(3).ToArray());
+                    break;
+                case "type":
+                    Need(words[1]).GetComponent<InputField>().text = string.Join(" ", words.Skip(2));
+                    break;
+                case "tap":
+                    Tap(new Vector2(Number(words[1]), Number(words[2])));
+                    break;
+                case "drag":
+                    Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
+                    break;
+                case "pinch":
+                    Pinch(Number(words[1]));
+                    break;
+                case "wait":
+                    Engine.Run(Number(words[1]));
+                    break;
+                case "show":
+                    return Show(words.Length > 1 ? Need(words[1]) : null);
+                case "prefs":
+                    return PlayerPrefsText();
+                default:
+                    return "unknown command: " + words[0];
+            }
+            Engine.Step();
+            return result;
+        }
+
+        private static float Number(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        private static GameObject Need(string path)
+        {
+            GameObject found = Engine.Find(path);
+            if (found == null)
+            {
+                throw new ArgumentException("no object at " + path);
+            }
+            return found;
+        }
+
+        private static string Click(GameObject target)
+        {
+            Button button = target.GetComponent<Button>();
+            if (button != null)
+            {
+                button.onClick.Invoke();
+                return string.Empty;
+            }
+            Toggle toggle = target.GetComponent<Toggle>();
+            if (toggle != null)
+            {
+                toggle.isOn = !toggle.isOn;
+                return string.Empty;
+            }
+            return target.name + " has no button or toggle";
+        }
+
+        /// <summary>
+        /// Calls a public method (static or not) or raises a UnityEvent field, on the object at a path
+        /// or on a type (its static member, or its first live object).
+        /// </summary>
+        private static string Call(string targetName, string memberName, string[] args)
+        {
+            IEnumerable<object> targets;
+            Type staticType = null;
+            GameObject byPath = targetName.Contains('/') ? Engine.Find(targetName) : null;
+            if (byPath == null && !targetName.Contains('/'))
+            {
+                byPath = Engine.Find(targetName);
+            }
+            if (byPath != null)
+            {
+                targets = byPath.GetComponents<Component>();
+            }
+            else
+            {
+                staticType = AppDomain.CurrentDomain.GetAssemblies()
+                    .Select(a => a.GetType(targetName)).FirstOrDefault(t => t != null);
+                if (staticType == null)
+                {
+                    return "no object or type " + targetName;
+                }
+                targets = typeof(Component).IsAssignableFrom(staticType)
+                    ? Engine.Roots.SelectMany(r => r.GetComponentsInChildren(staticType, true)).Cast<object>()
+                    : Enumerable.Empty<object>();
+            }
+            foreach (object target in targets.Where(t => t != null))
+            {
+                string outcome = Invoke(target.GetType(), target, memberName, args);
+                if (outcome != null)
+                {
+                    return outcome;
+                }
+            }
+            if (staticType != null)
+            {
+                string outcome = Invoke(staticType, null, memberName, args);
+                if (outcome != null)
+                {
+                    return outcome;
+                }
+            }
+            return "no member " + memberName + " on " + targetName;
+        }
+
+        private static string Invoke(Type type, object target, string memberName, string[] args)
+        {
+            BindingFlags flags = BindingFlags.Public | BindingFlags.FlattenHierarchy | (target == null ? BindingFlags.Static : BindingFlags.Static | BindingFlags.Instance);
+            FieldInfo field = type.GetField(memberName, flags);
+            if (field != null && typeof(UnityEventBase).IsAssignableFrom(field.FieldType))
+            {
+                object unityEvent = field.GetValue(target);
+                MethodInfo raise = field.FieldType.GetMethods().First(m => m.Name == "Invoke" && m.GetParameters().Length == args.Length);
+                raise.Invoke(unityEvent, Convert(raise.GetParameters(), args));
+                return string.Empty;
+            }
+            MethodInfo method = type.GetMethods(flags).FirstOrDefault(m => m.Name == memberName && m.GetParameters().Length == args.Length);
+            if (method == null)
+            {
+                return null;
+            }
+            object value = method.Invoke(method.IsStatic ? null : target, Convert(method.GetParameters(), args));
+            if (value is System.Collections.IEnumerator routine && target is MonoBehaviour behaviour)
+            {
+                behaviour.StartCoroutine(routine);
+                return string.Empty;
+            }
+            return value == null ? string.Empty : Describe(value);
+        }
+
+        private static object[] Convert(ParameterInfo[] parameters, string[] args)
+        {
+            object[] values = new object[args.Length];
+            for (int i = 0; i < args.Length; i++)
+            {
+                Type type = parameters[i].ParameterType;
+                if (type.IsEnum)
+                {
+                    values[i] = Enum.Parse(type, args[i]);
+                }
+                else if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+                {
+                    GameObject found = Engine.Find(args[i]);
+                    values[i] = type == typeof(GameObject) ? found : (object)found?.GetComponent(type);
+                }
+                else
+                {
+                    values[i] = System.Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
+                }
+            }
+            return values;
+        }
+
+        public static void Tap(Vector2 position)
+        {
+            Engine.SetMouse(position, true);
+            Engine.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
+            Engine.Step();
+            Engine.SetMouse(position, false);
+            Engine.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
+        }
+
+        private static void Drag(Vector2 from, Vector2 delta)
+        {
+            const int steps = 10;
+            Engine.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+            for (int i = 1; i <= steps; i++)
+            {
+                Engine.Step();
+                Engine.SetTouches(new Touch { position = from + delta * (i / (float)steps), deltaPosition = delta * (1f / steps), phase = i == steps ? TouchPhase.Ended : TouchPhase.Moved });
+            }
+        }
+
+        private static void Pinch(float factor)
+        {
+            const int steps = 10;
+            Vector2 centre = new Vector2(540, 960);
+            for (int i = 0; i <= steps; i++)
+            {
+                float half = 100 * (1 + (factor - 1) * i / steps);
+                TouchPhase phase = i == 0 ? TouchPhase.Began : i == steps ? TouchPhase.Ended : TouchPhase.Moved;
+                Engine.SetTouches(new Touch { fingerId = 0, position = centre - Vector2.right * half, phase = phase },
+                    new Touch { fingerId = 1, position = centre + Vector2.right * half, phase = phase });
+                if (i < steps)
+                {
+                    Engine.Step();
+                }
+            }
+        }
+
+        /// <summary>The screen: the active objects under a path with what the code set on them.</summary>
+        public static string Show(GameObject root)
+        {
+            StringBuilder text = new StringBuilder();
+            IEnumerable<GameObject> roots = root != null ? new[] { root } : Engine.Roots;
+            foreach (GameObject each in roots)
+            {
+                Show(each.transform, 0, text);
+            }
+            return text.ToString();
+        }
+
+        private static void Show(Transform node, int depth, StringBuilder text)
+        {
+            if (!node.gameObject.activeSelf)
+            {
+                return;
+            }
+            text.Append(new string(' ', depth * 2)).Append(node.name);
+            foreach (Component component in node.GetComponents<Component>())
+            {
+                string value = Describe(component);
+                if (value.Length > 0)
+                {
+                    text.Append(" [").Append(value).Append(']');
+                }
+            }
+            text.AppendLine();
+            foreach (Transform child in node)
+            {
+                Show(child, depth + 1, text);
+            }
+        }
+
+        private static string Describe(object value)
+        {
+            switch (value)
+            {
+                case Text label:
+                    return "text \"" + label.text + "\"";
+                case InputField field:
+                    return "input \"" + field.text + "\"";
+                case Toggle toggle:
+                    return "toggle " + (toggle.isOn ? "on" : "off");
+                case Image image:
+                    return "image " + (image.sprite != null ? image.sprite.name : "-") + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : string.Empty);
+                case Button button:
+                    return button.interactable ? "button" : "button off";
+                case SpriteRenderer sprite:
+                    return "sprite " + (sprite.sprite != null ? sprite.sprite.name : "-");
+                case TMPro.TextMeshPro mesh:
+                    return "text \"" + mesh.text + "\"";
+                case TextMesh mesh:
+                    return "text \"" + mesh.text + "\"";
+                case Component _:
+                    return string.Empty;
+                default:
+                    return System.Convert.ToString(value, CultureInfo.InvariantCulture);
+            }
+        }
+
+        private static string PlayerPrefsText()
+        {
+            string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+            return File.Exists(file) ? File.ReadAllText(file) : "{}";
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Once enabled, a tap loads the next scene.
+/// </summary>
+public class LoadNextSceneOnTap : MonoBehaviour
+{
+    public bool isEnableLoadOnTap;
+    public GameObject TapText;
+    public string NextScene = "MainScene";
+
+    void Update()
+    {
+        if (isEnableLoadOnTap && Input.GetMouseButtonDown(0))
+        {
+            isEnableLoadOnTap = false;
+            GameSceneManager.Instance.LoadScene(NextScene);
+        }
+    }
+}

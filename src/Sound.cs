@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A named clip that AudioManager plays.
+/// </summary>
+[Serializable]
+public class Sound
+{
+    public string name;
+    public AudioClip clip;
+}

@@ -1,0 +1,28 @@
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// A coin that flies to its destination, where it is counted, rings the stack sound and goes.
+/// </summary>
+public class coin : MonoBehaviour
+{
+    public Transform particleParent;
+    public GameController controller;
+
+    public void setDestination(Vector3 destination)
+    {
+        transform.DOMove(destination, 1f).SetEase(Ease.InQuad).OnComplete(Arrive);
+    }
+
+    void Arrive()
+    {
+        particleParent.GetComponent<coinSpawner>().playStackSound();
+        // The spawner hands over the controller 0.2 s after the coin starts.
+        if (controller != null)
+        {
+            controller.app.model.coinsCollected++;
+            controller.app.view.UpdateCoins((int)controller.app.model.coinsCollected);
+        }
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.Advertisements (Unity Ads): an ad is ready once initialised and plays to its end when shown.
+using System;
+using UnityEngine;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        static Advertisement()
+        {
+            Engine.Resetting += () => isInitialized = false;
+        }
+
+        public static bool isInitialized { get; private set; }
+
+        public static void Initialize(string gameId)
+        {
+            Debug.Log("[Ads] initialised for game " + gameId);
+            isInitialized = true;
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return isInitialized;
+        }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            ShowResult result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
+            Debug.Log("[Ads] " + placementId + ": " + result);
+            showOptions?.resultCallback?.Invoke(result);
+        }
+    }
+}

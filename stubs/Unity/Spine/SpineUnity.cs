@@ -1,0 +1,113 @@
+// Stand-in for spine-unity (Esoteric Software): skeleton components holding an animation state, data assets with animation lengths; no drawing.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Spine.Unity
+{
+    [Serializable]
+    public class AnimationLength
+    {
+        public string name;
+        public float duration = 1f;
+    }
+
+    public class SkeletonDataAsset : ScriptableObject
+    {
+        public AnimationLength[] animations = new AnimationLength[0];
+
+        // Any animation name plays; one the asset does not list lasts 1 s.
+        internal static Animation Find(SkeletonDataAsset asset, string name)
+        {
+            AnimationLength found = asset ? Array.Find(asset.animations, a => a.name == name) : null;
+            return new Animation(name, found != null ? found.duration : 1f);
+        }
+    }
+
+    public class SkeletonAnimation : MonoBehaviour
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+        public bool loop;
+        [SerializeField] string m_animationName;
+        [NonSerialized] AnimationState m_state;
+        [NonSerialized] Skeleton m_skeleton;
+
+        public AnimationState state => m_state;
+
+        public AnimationState AnimationState => m_state;
+
+        public Skeleton skeleton => m_skeleton;
+
+        public string AnimationName
+        {
+            get => m_state == null ? m_animationName : m_state.GetCurrent(0)?.Animation.Name;
+            set
+            {
+                if (m_state != null && !string.IsNullOrEmpty(value) && value != AnimationName)
+                {
+                    m_state.SetAnimation(0, value, loop);
+                }
+                m_animationName = value;
+            }
+        }
+
+        void Awake()
+        {
+            Initialize(false);
+        }
+
+        public void Initialize(bool overwrite)
+        {
+            if (m_state != null && !overwrite)
+            {
+                return;
+            }
+            m_skeleton = new Skeleton();
+            m_state = Spine.AnimationState.Create(this, n => SkeletonDataAsset.Find(skeletonDataAsset, n), m_animationName, loop);
+        }
+    }
+
+    public class SkeletonGraphic : Graphic
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+        public string startingAnimation;
+        public bool startingLoop;
+        [NonSerialized] AnimationState m_state;
+        [NonSerialized] Skeleton m_skeleton;
+
+        public AnimationState AnimationState => m_state;
+
+        public Skeleton Skeleton => m_skeleton;
+
+        void Awake()
+        {
+            Initialize(false);
+        }
+
+        public void Initialize(bool overwrite)
+        {
+            if (m_state != null && !overwrite)
+            {
+                return;
+            }
+            m_skeleton = new Skeleton();
+            m_state = Spine.AnimationState.Create(this, n => SkeletonDataAsset.Find(skeletonDataAsset, n), startingAnimation, startingLoop);
+        }
+    }
+
+    public class WaitForSpineAnimationComplete : CustomYieldInstruction
+    {
+        bool m_done;
+
+        public WaitForSpineAnimationComplete(TrackEntry trackEntry)
+        {
+            trackEntry.Complete += e => m_done = true;
+        }
+
+        public override bool keepWaiting => !m_done;
+    }
+
+    public class MeshGenerator
+    {
+    }
+}

@@ -1,0 +1,204 @@
+// Stand-in for UnityEngine.Events, UnityEngine.UI and UnityEngine.EventSystems (Unity engine): events, graphics, buttons, toggles, input fields, raycasts.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    // Listeners are added at run time only, so a copied event starts empty.
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized] internal readonly List<Delegate> m_calls = new List<Delegate>();
+
+        public void RemoveAllListeners() => m_calls.Clear();
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => m_calls.Add(call);
+        public void RemoveListener(UnityAction call) => m_calls.Remove(call);
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in m_calls.ToList())
+            {
+                call();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => m_calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_calls.Remove(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in m_calls.ToList())
+            {
+                call(arg0);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : MonoBehaviour
+    {
+        private Color m_color = Color.white;
+
+        public virtual Color color { get => m_color; set => m_color = value; }
+        public virtual Material material { get; set; }
+        public bool raycastTarget { get; set; } = true;
+        public RectTransform rectTransform => (RectTransform)transform;
+
+        // Only an Image has a native size: its sprite's.
+        public virtual void SetNativeSize() => rectTransform.sizeDelta = this is Image i && i.sprite != null ? i.sprite.rect.size : rectTransform.sizeDelta;
+    }
+
+    public class Image : Graphic
+    {
+        private float m_fillAmount = 1;
+
+        public Sprite sprite { get; set; }
+        public float fillAmount { get => m_fillAmount; set => m_fillAmount = Mathf.Clamp01(value); }
+    }
+
+    public class Text : Graphic
+    {
+        public virtual string text { get; set; } = "";
+        public Font font { get; set; }
+        public int fontSize { get; set; } = 14;
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable { get; set; } = true;
+        public Graphic targetGraphic { get; set; }
+
+        public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        // What a tap on the button does: onClick when the button is active and interactable.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable)
+            {
+                onClick.Invoke();
+            }
+        }
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        private bool m_isOn = true;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        public bool isOn
+        {
+            get => m_isOn;
+            set
+            {
+                if (m_isOn != value)
+                {
+                    m_isOn = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable)
+            {
+                isOn = !isOn;
+            }
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
+        private string m_text = "";
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public OnChangeEvent onEndEdit { get; set; } = new OnChangeEvent();
+
+        public string text
+        {
+            get => m_text;
+            set
+            {
+                if (m_text != (value ?? ""))
+                {
+                    m_text = value ?? "";
+                    onValueChanged.Invoke(m_text);
+                }
+            }
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current => Engine.ActiveComponents().OfType<EventSystem>().FirstOrDefault(e => e.enabled);
+
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+
+        // The live raycast-target graphics whose rect (sizeDelta scaled, around the position, in screen pixels) holds the point, topmost first.
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            raycastResults.AddRange(Engine.ActiveComponents().OfType<UI.Graphic>().Reverse()
+                .Where(g => g.isActiveAndEnabled && g.raycastTarget && Engine.Hit(g.transform, eventData.position))
+                .Select(g => new RaycastResult { gameObject = g.gameObject, screenPosition = eventData.position }));
+        }
+    }
+
+    public class PointerEventData
+    {
+        public PointerEventData(EventSystem eventSystem)
+        {
+            currentEventSystem = eventSystem;
+        }
+
+        public EventSystem currentEventSystem { get; }
+        public Vector2 position { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject;
+        public Vector2 screenPosition;
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Base of every test: one engine per process, a fresh world and fresh PlayerPrefs in a data folder
+    /// of the test's own, and the stand-in servers on loopback that the game's URLs point at.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        static GameTest()
+        {
+            var (backend, database) = Stubs.Server.Servers.Start();
+            Environment.SetEnvironmentVariable("GAME_BACKEND_URL", backend);
+            Environment.SetEnvironmentVariable("GAME_DATABASE_URL", database);
+            Example.Host.RegisterScenes();
+        }
+
+        protected readonly string DataDir;
+
+        protected GameTest()
+        {
+            DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            Engine.Reset();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+    }
+}
