@@ -58,7 +58,10 @@ namespace Example
                     Need(words[1]).GetComponent<InputField>().text = string.Join(" ", words.Skip(2));
                     break;
                 case "tap":
-                    Tap(new Vector2(Number(words[1]), Number(words[2])));
+                    Tap(new Vector2(Number(words[1]), Number(words[2])), words.Length > 3 ? (int)Number(words[3]) : 0);
+                    break;
+                case "press":
+                    Facebook.Unity.Example.MenuBase.Press(string.Join(" ", words.Skip(1)));
                     break;
                 case "drag":
                     Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
@@ -73,6 +76,9 @@ namespace Example
                     return Show(words.Length > 1 ? Need(words[1]) : null);
                 case "prefs":
                     return PlayerPrefsText();
+                case "quit":
+                    Engine.Quit();
+                    return string.Empty;
                 default:
                     return "unknown command: " + words[0];
             }
@@ -97,19 +103,18 @@ namespace Example
 
         private static string Click(GameObject target)
         {
-            Button button = target.GetComponent<Button>();
-            if (button != null)
+            Selectable selectable = target.GetComponent<Selectable>();
+            if (!(selectable is Button) && !(selectable is Toggle))
             {
-                button.onClick.Invoke();
-                return string.Empty;
+                return target.name + " has no button or toggle";
             }
-            Toggle toggle = target.GetComponent<Toggle>();
-            if (toggle != null)
+            if (!selectable.isActiveAndEnabled || !selectable.interactable)
             {
-                toggle.isOn = !toggle.isOn;
-                return string.Empty;
+                return target.name + " is not active or not interactable";
             }
-            return target.name + " has no button or toggle";
+            (selectable as Button)?.OnPointerClick(null);
+            (selectable as Toggle)?.OnPointerClick(null);
+            return string.Empty;
         }
 
         /// <summary>
@@ -127,7 +132,7 @@ namespace Example
             }
             if (byPath != null)
             {
-                targets = byPath.GetComponents<Component>();
+                targets = byPath.GetComponents<Component>().Cast<object>().Append(byPath);
             }
             else
             {
@@ -138,7 +143,7 @@ namespace Example
                     return "no object or type " + targetName;
                 }
                 targets = typeof(Component).IsAssignableFrom(staticType)
-                    ? Engine.Roots.SelectMany(r => r.GetComponentsInChildren(staticType, true)).Cast<object>()
+                    ? Engine.Roots.SelectMany(r => r.GetComponentsInChildren(staticType, true)).OrderBy(c => !c.gameObject.activeInHierarchy).Cast<object>()
                     : Enumerable.Empty<object>();
             }
             foreach (object target in targets.Where(t => t != null))
@@ -171,7 +176,13 @@ namespace Example
                 raise.Invoke(unityEvent, Convert(raise.GetParameters(), args));
                 return string.Empty;
             }
-            MethodInfo method = type.GetMethods(flags).FirstOrDefault(m => m.Name == memberName && m.GetParameters().Length == args.Length);
+            if (field != null && args.Length == 1)
+            {
+                field.SetValue(target, Convert(field.FieldType, args[0]));
+                return string.Empty;
+            }
+            MethodInfo method = type.GetMethods(flags).Where(m => m.Name == memberName && m.GetParameters().Length >= args.Length &&
+                m.GetParameters().Count(p => !p.IsOptional) <= args.Length).OrderBy(m => m.GetParameters().Length).FirstOrDefault();
             if (method == null)
             {
                 return null;
@@ -187,33 +198,35 @@ namespace Example
 
         private static object[] Convert(ParameterInfo[] parameters, string[] args)
         {
-            object[] values = new object[args.Length];
-            for (int i = 0; i < args.Length; i++)
+            object[] values = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
             {
-                Type type = parameters[i].ParameterType;
-                if (type.IsEnum)
-                {
-                    values[i] = Enum.Parse(type, args[i]);
-                }
-                else if (typeof(UnityEngine.Object).IsAssignableFrom(type))
-                {
-                    GameObject found = Engine.Find(args[i]);
-                    values[i] = type == typeof(GameObject) ? found : (object)found?.GetComponent(type);
-                }
-                else
-                {
-                    values[i] = System.Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
-                }
+                values[i] = i < args.Length ? Convert(parameters[i].ParameterType, args[i]) : parameters[i].DefaultValue;
             }
             return values;
         }
 
-        public static void Tap(Vector2 position)
+        private static object Convert(Type type, string arg)
         {
-            Engine.SetMouse(position, true);
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, arg);
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                GameObject found = Engine.Find(arg);
+                return type == typeof(GameObject) ? found : (object)found?.GetComponent(type);
+            }
+            return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A tap with the finger or a mouse button (0 left, 1 right) at a screen point.</summary>
+        public static void Tap(Vector2 position, int button = 0)
+        {
+            Engine.SetMouse(position, true, button);
             Engine.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
             Engine.Step();
-            Engine.SetMouse(position, false);
+            Engine.SetMouse(position, false, button);
             Engine.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
         }
 
@@ -264,6 +277,10 @@ namespace Example
                 return;
             }
             text.Append(new string(' ', depth * 2)).Append(node.name);
+            if (node.localPosition.magnitude > 0.001f)
+            {
+                text.Append(" at ").Append(node.localPosition);
+            }
             foreach (Component component in node.GetComponents<Component>())
             {
                 string value = Describe(component);
@@ -299,6 +316,10 @@ namespace Example
                     return "text \"" + mesh.text + "\"";
                 case TextMesh mesh:
                     return "text \"" + mesh.text + "\"";
+                case Facebook.Unity.Example.MenuBase menu:
+                    return "status \"" + menu.Status + "\" " + menu.LastResponse;
+                case DigitalRuby.LightningBolt.LightningBoltScript bolt:
+                    return "bolt " + bolt.StartPosition + " to " + bolt.EndPosition;
                 case Component _:
                     return string.Empty;
                 default:

@@ -35,6 +35,8 @@ namespace Example
                     Console.WriteLine("error: " + (error.InnerException ?? error).Message);
                 }
             }
+            Host.Execute("quit");
+            Stubs.Server.Servers.Stop();
         }
     }
 }

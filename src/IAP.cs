@@ -85,6 +85,7 @@ public class IAP : MonoBehaviour, IStoreListener
         Debug.Log("success");
 
         m_PurchaseInProgress = false;
+        LoadingScreen.Hide();
 
         SaveManager.instance.SaveIntAdd(SaveData.CoinsAmount, _products[e.purchasedProduct.definition.id]);
 

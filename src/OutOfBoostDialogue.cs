@@ -91,7 +91,7 @@ public class OutOfBoostDialogue : MonoBehaviour {
             }
 
             // With Price 1000 and 1500 coins, 500 remain.
-            PlayerPrefs.SetInt(SaveData.CoinsAmount.ToString(), coins - Price);
+            SaveManager.instance.SaveInt(SaveData.CoinsAmount, coins - Price);
 
             GameModel.startBoost = Data;
             Controller.app.view.UpdateBoosts();

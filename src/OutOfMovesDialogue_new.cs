@@ -73,7 +73,7 @@ public class OutOfMovesDialogue_new : MonoBehaviour
                     // Moves are assigned, not added to the current count.
                     GameStatus.CurrentMoves = movesAdded;
                     ShowCount++;
-                    PlayerPrefs.SetInt(SaveData.CoinsAmount.ToString(), coins - PriceForMoves);
+                    SaveManager.instance.SaveInt(SaveData.CoinsAmount, coins - PriceForMoves);
                     PriceForMoves += 300;
                     StartCoroutine(CloseCR());
                 }
@@ -88,7 +88,7 @@ public class OutOfMovesDialogue_new : MonoBehaviour
                 {
                     GameStatus.CurrentMoves = movesAdded;
                     ShowCount++;
-                    PlayerPrefs.SetInt(SaveData.CoinsAmount.ToString(), coins1 - PriceForMoves);
+                    SaveManager.instance.SaveInt(SaveData.CoinsAmount, coins1 - PriceForMoves);
                     PriceForMoves += 300;
                     // The second purchase also creates one special of type 7.
                     StartCoroutine(AddSpecialWithDelay(7, 0.5f, 1));
@@ -107,7 +107,7 @@ public class OutOfMovesDialogue_new : MonoBehaviour
                     // From the third purchase on, ShowCount stays at 2, so every later buy costs
                     // 1500 and makes two specials 1 s apart.
                     StartCoroutine(AddSpecialWithDelay(7, 1f, 2));
-                    PlayerPrefs.SetInt(SaveData.CoinsAmount.ToString(), coins2 - PriceForMoves);
+                    SaveManager.instance.SaveInt(SaveData.CoinsAmount, coins2 - PriceForMoves);
                     StartCoroutine(CloseCR());
                 }
                 else

@@ -54,7 +54,7 @@ public class SettingsDialogue : MonoBehaviour
 
     void Start ()
     {
-        // The disconnect button starts hidden; Refresh never turns it on.
+        // The disconnect button starts hidden; Refresh shows it once connected.
         DisconnectButton.gameObject.SetActive(false);
 
     //********[ LITTLE BACKBUTTON FUNC ]******
@@ -94,6 +94,7 @@ public class SettingsDialogue : MonoBehaviour
         if (IsConnected())
         {
             ConnectFacebookButton.gameObject.SetActive(false);
+            DisconnectButton.gameObject.SetActive(true);
         }
         else
         {

@@ -509,6 +509,7 @@ public class GameStatus : MonoBehaviour
             {
                 PlayerPrefs.DeleteKey("FB_ID");
                 FriendsCount = 0;
+                FB_ID_CHANGED.Invoke();
             }
             else
             {

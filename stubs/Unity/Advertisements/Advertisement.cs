@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Advertisements (Unity Ads): an ad is ready once initialised and plays to its end when shown.
 using System;
-using UnityEngine;
 
 namespace UnityEngine.Advertisements
 {

@@ -133,6 +133,11 @@ namespace DG.Tweening
 
         Sequence Insert(float at, Tween t)
         {
+            // A sequence that has started is locked: the tween plays on its own.
+            if (m_elapsed > 0f)
+            {
+                return this;
+            }
             DOTween.s_tweens.Remove(t);
             m_lastStart = at;
             m_items.Add(new Item { start = at, tween = t });

@@ -233,7 +233,7 @@ namespace Facebook.Unity
                 string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
             {
                 var order = new Dictionary<string, object> { { "product", product }, { "action", action }, { "quantity", quantity }, { "status", "canceled" } };
-                callback?.Invoke(Constants.IsMobile ? Result.Fail("Pay is only available on Facebook Canvas.") : new Result(order, null, true));
+                callback?.Invoke(Constants.IsMobile ? Result.Fail("Pay for " + product + " is only available on Facebook Canvas.") : new Result(order, null, true));
             }
         }
 

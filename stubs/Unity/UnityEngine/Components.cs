@@ -34,6 +34,10 @@ namespace UnityEngine
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
     }
 
+    public class MeshRenderer : Renderer
+    {
+    }
+
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }

@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public static GameObject Find(string path) => FindPath(path, true);
 
-        public static void SetMouse(Vector2 position, bool pressed) => Input.s_nextMouse = (position, pressed);
+        public static void SetMouse(Vector2 position, bool pressed, int button = 0) => Input.s_nextMouse = (position, pressed, button);
 
         public static void SetTouches(params Touch[] touches) => Input.s_nextTouches = touches;
 

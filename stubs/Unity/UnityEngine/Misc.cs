@@ -125,11 +125,12 @@ namespace UnityEngine
     // Fed by Engine.SetMouse / Engine.SetTouches; the button's down/up frames come from the change between frames.
     public static class Input
     {
-        internal static (Vector2 position, bool pressed)? s_nextMouse;
+        internal static (Vector2 position, bool pressed, int button)? s_nextMouse;
         internal static Touch[] s_nextTouches;
         internal static Touch[] s_touches = new Touch[0];
         private static Vector2 s_mouse;
         private static bool s_pressed;
+        private static int s_button;
         private static bool s_down;
         private static bool s_up;
 
@@ -137,17 +138,18 @@ namespace UnityEngine
         public static Touch[] touches => (Touch[])s_touches.Clone();
         public static int touchCount => s_touches.Length;
         public static Touch GetTouch(int index) => s_touches[index];
-        public static bool GetMouseButton(int button) => button == 0 && s_pressed;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
+        public static bool GetMouseButton(int button) => button == s_button && s_pressed;
+        public static bool GetMouseButtonDown(int button) => button == s_button && s_down;
+        public static bool GetMouseButtonUp(int button) => button == s_button && s_up;
 
         internal static void BeginFrame()
         {
             bool was = s_pressed;
-            if (s_nextMouse is var (position, pressed))
+            if (s_nextMouse is var (position, pressed, button))
             {
                 s_mouse = position;
                 s_pressed = pressed;
+                s_button = button;
                 s_nextMouse = null;
             }
             s_down = s_pressed && !was;

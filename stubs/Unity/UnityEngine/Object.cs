@@ -109,6 +109,10 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.Refresh(c);
+            if (c is TextMesh && GetComponent<Renderer>() == null)
+            {
+                AddComponent(typeof(MeshRenderer));
+            }
             return c;
         }
 

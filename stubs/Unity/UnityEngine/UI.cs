@@ -150,6 +150,9 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public OnChangeEvent onEndEdit { get; set; } = new OnChangeEvent();
 
+        // The Text that shows what was typed.
+        public Text textComponent { get; set; }
+
         public string text
         {
             get => m_text;
@@ -158,6 +161,10 @@ namespace UnityEngine.UI
                 if (m_text != (value ?? ""))
                 {
                     m_text = value ?? "";
+                    if (textComponent != null)
+                    {
+                        textComponent.text = m_text;
+                    }
                     onValueChanged.Invoke(m_text);
                 }
             }

@@ -19,6 +19,11 @@ namespace UnityEngine
         {
             try
             {
+                // This machine has no network beyond itself: a request for another host is never sent.
+                if (!new Uri(url).IsLoopback)
+                {
+                    return (0, new byte[0], "Cannot resolve destination host");
+                }
                 var request = new HttpRequestMessage(new HttpMethod(method), url);
                 if (body != null)
                 {

@@ -39,7 +39,7 @@ namespace Facebook.Unity.Example
         // Host: the player types text into the field with this label; the next OnGUI that draws it takes it.
         public static void Type(string label, string text)
         {
-            s_typed[label] = text;
+            s_typed[label.Trim()] = text;
         }
 
         protected abstract void GetGui();
@@ -56,7 +56,7 @@ namespace Facebook.Unity.Example
 
         protected void LabelAndTextField(string label, ref string text)
         {
-            if (s_typed.Remove(label, out string typed))
+            if (s_typed.Remove(label.Trim(), out string typed))
             {
                 text = typed;
             }
