@@ -21,14 +21,8 @@ namespace Tests
         private const string Upgrade = "City/Overlay/UpgradeIndicator(Clone)/Upgrade";
 
         // The city screen over a fresh save (every building at level 0, only the first city open).
-        // The game status loads from the server once a process, when first touched: that load ends
-        // before the test sets its state.
         private static CityController Open(int gold, Action<SerializedCity[]> saved = null)
         {
-            for (int i = 0; i < 100 && !GameStatus.IsReady(); i++)
-            {
-                Engine.Run(0.1f);
-            }
             GameStatus.FailSaveFill();
             saved?.Invoke(GameStatus.Cities);
             GameStatus.GoldPoints = gold;

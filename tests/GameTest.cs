@@ -19,6 +19,16 @@ namespace Tests
             Environment.SetEnvironmentVariable("GAME_BACKEND_URL", backend);
             Environment.SetEnvironmentVariable("GAME_DATABASE_URL", database);
             Example.Host.RegisterScenes();
+
+            // The game status starts once a process, as the start screen starts it, and keeps its
+            // state from then on: let it load from the server before any test runs.
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            Engine.Reset();
+            Game.Data.GameStatus.Init();
+            for (int i = 0; i < 300 && !Game.Data.GameStatus.IsReady(); i++)
+            {
+                Engine.Step();
+            }
         }
 
         protected readonly string DataDir;

@@ -14,15 +14,6 @@ namespace Tests
     /// <summary>The match level's panels and dialogues ("mvc" scene), the logo and the menu.</summary>
     public class MatchTests : GameTest
     {
-        public MatchTests()
-        {
-            // The game status starts once a process and then keeps its state: let its start finish.
-            for (int i = 0; i < 100 && !GameStatus.IsReady(); i++)
-            {
-                Engine.Run(0.1f);
-            }
-        }
-
         private static GameObject Find(string path) => Engine.Find(path);
 
         private static T Get<T>(string path) => Find(path).GetComponent<T>();

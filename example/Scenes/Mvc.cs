@@ -33,11 +33,7 @@ namespace Example.Scenes
             }
             if (BankManager.Instance == null)
             {
-                GameObject bankObject = Build.Root("Bank");
-                BankManager bank = bankObject.AddComponent<BankManager>();
-                bank.InApps = new List<InApp>();
-                bank.Subscription = new Subscription { GoogleInAppId = City.SubscriptionId };
-                bankObject.SetActive(true);
+                City.MakeBank();
             }
 
             GameObject game = Build.Root("Game");
