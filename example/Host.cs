@@ -125,11 +125,7 @@ namespace Example
         {
             IEnumerable<object> targets;
             Type staticType = null;
-            GameObject byPath = targetName.Contains('/') ? Engine.Find(targetName) : null;
-            if (byPath == null && !targetName.Contains('/'))
-            {
-                byPath = Engine.Find(targetName);
-            }
+            GameObject byPath = Engine.Find(targetName);
             if (byPath != null)
             {
                 targets = byPath.GetComponents<Component>().Cast<object>().Append(byPath);
@@ -221,7 +217,7 @@ namespace Example
         }
 
         /// <summary>A tap with the finger or a mouse button (0 left, 1 right) at a screen point.</summary>
-        public static void Tap(Vector2 position, int button = 0)
+        private static void Tap(Vector2 position, int button = 0)
         {
             Engine.SetMouse(position, true, button);
             Engine.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
@@ -259,7 +255,7 @@ namespace Example
         }
 
         /// <summary>The screen: the active objects under a path with what the code set on them.</summary>
-        public static string Show(GameObject root)
+        private static string Show(GameObject root)
         {
             StringBuilder text = new StringBuilder();
             IEnumerable<GameObject> roots = root != null ? new[] { root } : Engine.Roots;

@@ -11,7 +11,7 @@ public class BaseDialogue : MonoBehaviour
 
     protected bool _active;
 
-    public virtual void Show()
+    public void Show()
     {
         gameObject.SetActive(true);
     }

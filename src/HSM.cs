@@ -10,8 +10,6 @@ public class HSM
     public enum State
     {
         Idle,
-        Swap,
-        Match,
         Fall
     }
 

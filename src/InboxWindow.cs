@@ -113,12 +113,12 @@ public class InboxWindow : Window
     /// </summary>
     private void UpdateMessages()
     {
-        int identifier = 0;
+        int identifier = m_cardsList.Count;
         foreach (var msg in FirebaseManager.Instance.Messages)
         {
             var newCard = Instantiate(m_cardPrefab, m_cardParent);
             m_cardsList.Add(newCard.GetComponent<InboxCard>());
-            m_cardsList[m_cardsList.Count - 1].SetCard(msg.Value, msg.Key);
+            m_cardsList[identifier].SetCard(msg.Value, msg.Key);
             identifier++;
         }
     }

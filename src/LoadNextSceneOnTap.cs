@@ -7,14 +7,13 @@ public class LoadNextSceneOnTap : MonoBehaviour
 {
     public bool isEnableLoadOnTap;
     public GameObject TapText;
-    public string NextScene = "MainScene";
 
     void Update()
     {
         if (isEnableLoadOnTap && Input.GetMouseButtonDown(0))
         {
             isEnableLoadOnTap = false;
-            GameSceneManager.Instance.LoadScene(NextScene);
+            GameSceneManager.Instance.LoadScene("MainScene");
         }
     }
 }

@@ -17,7 +17,6 @@ public class ModelsSceneManager : MonoBehaviour
     public Transform[] m_models = new Transform[0];
     public TalkBubbleBehaviour m_talkBubble;
     public GameObject m_constructionEffect;
-    public float m_constructionTime = 2f;
 
     void Awake()
     {
@@ -26,15 +25,12 @@ public class ModelsSceneManager : MonoBehaviour
 
     public void PlaySequence(AnimationSequence sequence)
     {
-        if (sequence != null)
-        {
-            StartCoroutine(PlaySequenceCoroutine(sequence));
-        }
+        StartCoroutine(PlaySequenceCoroutine(sequence));
     }
 
     /// <summary>
     /// Orders run one after another; a move, a camera move and an animation take Value seconds,
-    /// Wait waits Value seconds, the others are instant.
+    /// Wait waits Value seconds, NextSequence plays the named sequence through, the others are instant.
     /// </summary>
     IEnumerator PlaySequenceCoroutine(AnimationSequence sequence)
     {
@@ -113,7 +109,7 @@ public class ModelsSceneManager : MonoBehaviour
 
     IEnumerator ConstructionCoroutine(GameObject effect)
     {
-        yield return new WaitForSeconds(m_constructionTime);
+        yield return new WaitForSeconds(2f);
         Destroy(effect);
     }
 }

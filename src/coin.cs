@@ -17,12 +17,8 @@ public class coin : MonoBehaviour
     void Arrive()
     {
         particleParent.GetComponent<coinSpawner>().playStackSound();
-        // The spawner hands over the controller 0.2 s after the coin starts.
-        if (controller != null)
-        {
-            controller.app.model.coinsCollected++;
-            controller.app.view.UpdateCoins((int)controller.app.model.coinsCollected);
-        }
+        controller.app.model.coinsCollected++;
+        controller.app.view.UpdateCoins((int)controller.app.model.coinsCollected);
         Destroy(gameObject);
     }
 }

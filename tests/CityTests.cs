@@ -32,8 +32,6 @@ namespace Tests
             return CityController.GetInstance();
         }
 
-        private static T Find<T>(string path) where T : Component => Engine.Find(path).GetComponent<T>();
-
         private static void Run(System.Collections.IEnumerator routine, float seconds = 0.5f)
         {
             GameSceneManager.Instance.StartCoroutine(routine);
@@ -89,7 +87,7 @@ namespace Tests
         public void UpgradesSpendGoldUntilTheCityIsDoneAndTheNextUnlocks()
         {
             CityController city = Open(2000);
-            UpgradeIndicator indicator = Find<UpgradeIndicator>("City/Cities/UpgradeIndicator(Clone)");
+            UpgradeIndicator indicator = Get<UpgradeIndicator>("City/Cities/UpgradeIndicator(Clone)");
 
             Host.Execute("click " + Bay + "Cafe");
             Assert.True(indicator.gameObject.activeSelf);
@@ -111,7 +109,7 @@ namespace Tests
             Assert.Equal(50, GameStatus.GoldPoints);
             Assert.False(GameStatus.Cities[1].Locked);
             Assert.Equal(1, city.CityIndex);
-            Assert.Equal("Green Hills", Find<UnlockDialogue>("City/UI/Unlock").CityName.text);
+            Assert.Equal("Green Hills", Get<UnlockDialogue>("City/UI/Unlock").CityName.text);
 
             string file = Path.Combine(DataDir, "city.xml");
             city.GetCityInstances()[0].Export(file);
@@ -178,8 +176,8 @@ namespace Tests
             CityController city = Open(0);
             city.OnShowBank();
             Host.Execute("wait 0.2");
-            Assert.Equal("1000", Find<PurchasableView>("City/UI/Bank(Clone)/Pack1").Count.text);
-            Assert.Equal("$0.99", Find<PurchasableView>("City/UI/Bank(Clone)/Pack1").Price.text);
+            Assert.Equal("1000", Get<PurchasableView>("City/UI/Bank(Clone)/Pack1").Count.text);
+            Assert.Equal("$0.99", Get<PurchasableView>("City/UI/Bank(Clone)/Pack1").Price.text);
 
             Host.Execute("click City/UI/Bank(Clone)/Pack1/Buy");
             Host.Execute("wait 0.2");
@@ -255,7 +253,7 @@ namespace Tests
 
             Open(0);
             Host.Execute("call City/UI/Settings ShowDialogue");
-            Assert.False(Find<UnityEngine.UI.Toggle>("City/UI/Settings/Sound").isOn);
+            Assert.False(Get<UnityEngine.UI.Toggle>("City/UI/Settings/Sound").isOn);
             Host.Execute("click City/UI/Settings/Connect");
             Assert.Equal("100", GameStatus.FB_ID);
             Assert.False(Engine.Find("City/UI/Settings/Connect").activeSelf);
@@ -263,7 +261,7 @@ namespace Tests
             Assert.Null(GameStatus.FB_ID);
             Assert.True(Engine.Find("City/UI/Settings/Connect").activeSelf);
 
-            SettingsDialogueNew compact = Find<SettingsDialogueNew>("City/UI/SettingsNew");
+            SettingsDialogueNew compact = Get<SettingsDialogueNew>("City/UI/SettingsNew");
             compact.ChangeSound();
             compact.ChangeMusic();
             Assert.False(AudioManager.Main.AllowPlay);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -40,6 +41,32 @@ namespace Tests
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Engine.Reset();
         }
+
+        /// <summary>Keeps these values in PlayerPrefs, as an earlier game would have (null deletes the key).</summary>
+        protected static void Save(params (string key, object value)[] values)
+        {
+            foreach ((string key, object value) in values)
+            {
+                if (value == null)
+                {
+                    PlayerPrefs.DeleteKey(key);
+                }
+                else if (value is int number)
+                {
+                    PlayerPrefs.SetInt(key, number);
+                }
+                else
+                {
+                    PlayerPrefs.SetString(key, (string)value);
+                }
+            }
+        }
+
+        protected static GameObject Find(string path) => Engine.Find(path);
+
+        protected static T Get<T>(string path) => Find(path).GetComponent<T>();
+
+        protected static string Text(string path) => Get<Text>(path).text;
 
         public void Dispose()
         {

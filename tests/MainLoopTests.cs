@@ -13,17 +13,7 @@ namespace Tests
         // Starts the game with these saved values, as a player does: splash, start screen, StartButton.
         private static void Enter(params (string key, object value)[] saved)
         {
-            foreach ((string key, object value) in saved)
-            {
-                if (value is int number)
-                {
-                    PlayerPrefs.SetInt(key, number);
-                }
-                else
-                {
-                    PlayerPrefs.SetString(key, (string)value);
-                }
-            }
+            Save(saved);
             Host.Execute("scene Splash");
             Host.Execute("wait 1");
             Host.Execute("call StartScreenController StartButton");
@@ -35,8 +25,6 @@ namespace Tests
             PlayerPrefs.DeleteAll();
             Engine.Reset();
         }
-
-        private static string Text(string path) => Engine.Find(path).GetComponent<Text>().text;
 
         private static bool Open(string window) => Engine.Find("Canvas/" + window + "/Window").activeSelf;
 

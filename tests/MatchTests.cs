@@ -14,12 +14,6 @@ namespace Tests
     /// <summary>The match level's panels and dialogues ("mvc" scene), the logo and the menu.</summary>
     public class MatchTests : GameTest
     {
-        private static GameObject Find(string path) => Engine.Find(path);
-
-        private static T Get<T>(string path) => Find(path).GetComponent<T>();
-
-        private static string Text(string path) => Get<Text>(path).text;
-
         private static GameModel Model => Get<GameModel>("Game/Model");
 
         // The level once the out-of-moves panels have found the game status and the store ready.

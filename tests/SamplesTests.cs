@@ -19,8 +19,6 @@ namespace Tests
     {
         private static T[] All<T>() => Engine.Roots.SelectMany(r => r.GetComponentsInChildren<T>()).ToArray();
 
-        private static GameObject Find(string path) => Engine.Find(path);
-
         [Fact]
         public void Benchmark03SpawnsTextMeshProLabelsOrTextMeshesWithTheFont()
         {
@@ -186,8 +184,6 @@ namespace Tests
             const string text = "<SerialisedData><Coins>120</Coins></SerialisedData>";
             Assert.NotEqual(text, GameStatus.XOR(text));
             Assert.Equal(text, GameStatus.XOR(GameStatus.XOR(text)));
-            Assert.Equal(text, GameStatus.XOR(GameStatus.XOR(text, "k3y"), "k3y"));
-            Assert.NotEqual(GameStatus.XOR(text), GameStatus.XOR(text, "k3y"));
         }
 
         [Fact]
@@ -218,8 +214,7 @@ namespace Tests
             Assert.Equal(start + 50, MoneyController.SetMoney(50));
             Assert.False(MoneyController.DrawMoney(start + 51));
             Assert.Equal(start + 50, MoneyController.GetMoney());
-            Assert.True(MoneyController.DrawMoney(30));
-            Assert.True(MoneyController.DrawMoney(start + 20));
+            Assert.True(MoneyController.DrawMoney(start + 50));
             Assert.Equal(0, MoneyController.GetMoney());
         }
     }

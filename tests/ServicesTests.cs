@@ -28,7 +28,7 @@ namespace Tests
 
         private static string GraphFile([CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "fb_graph.json");
 
-        // The game from its splash to MainScene's start screen, with an empty database; a login with the graph file (read once, then cached until the reset).
+        // The game from its splash to MainScene's start screen, with an empty database; then a login if asked.
         private static void Scene(bool login)
         {
             Database("DELETE", "Messages");
@@ -36,11 +36,17 @@ namespace Tests
             Host.Execute("wait 4");
             if (login)
             {
-                Environment.SetEnvironmentVariable("FB_GRAPH", GraphFile());
-                Host.Execute("call SettingsWindow Facebook");
-                Environment.SetEnvironmentVariable("FB_GRAPH", null);
-                Host.Execute("wait 1");
+                Login();
             }
+        }
+
+        // A login through the settings window with the graph file (read once, then cached until the reset).
+        private static void Login()
+        {
+            Environment.SetEnvironmentVariable("FB_GRAPH", GraphFile());
+            Host.Execute("call SettingsWindow Facebook");
+            Environment.SetEnvironmentVariable("FB_GRAPH", null);
+            Host.Execute("wait 1");
         }
 
         private static string[] Names(ManageLivesWindow window) =>
@@ -57,10 +63,7 @@ namespace Tests
             Assert.Equal(string.Empty, FacebookManager.Instance.Id);
             Assert.True(Engine.Find("Canvas/SettingsWindow/Window/FacebookButton/LogIn").activeSelf);
 
-            Environment.SetEnvironmentVariable("FB_GRAPH", GraphFile());
-            Host.Execute("call SettingsWindow Facebook");
-            Environment.SetEnvironmentVariable("FB_GRAPH", null);
-            Host.Execute("wait 1");
+            Login();
             Assert.Equal(("10001", "Mia Baker"), (FacebookManager.Instance.Id, FacebookManager.Instance.Name));
             Assert.Equal(new[] { "10002", "10003" }, FacebookManager.Instance.Friends.Select(f => f.Id));
             Assert.Equal(new[] { "Leo Frost", "Ana Berry" }, Names(AskForLivesWindow.instance));

@@ -18,21 +18,7 @@ namespace Tests
             PlayerPrefs.SetInt("FirstGame", 1);
             PlayerPrefs.SetInt("NextLevel", 2);
             PlayerPrefs.SetString("PlayerName", "Mia");
-            foreach ((string key, object value) in saves)
-            {
-                if (value == null)
-                {
-                    PlayerPrefs.DeleteKey(key);
-                }
-                else if (value is int number)
-                {
-                    PlayerPrefs.SetInt(key, number);
-                }
-                else
-                {
-                    PlayerPrefs.SetString(key, (string)value);
-                }
-            }
+            Save(saves);
             Run("scene Splash", "wait 4", "call StartScreenController StartButton", "wait 1");
         }
 
@@ -45,8 +31,6 @@ namespace Tests
         }
 
         private static bool Shown(string path) => Engine.Find(path).activeInHierarchy;
-
-        private static string Text(string path) => Engine.Find(path).GetComponent<Text>().text;
 
         private static int Saved(SaveData key) => SaveManager.instance.m_intsData[key];
 

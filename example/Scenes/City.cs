@@ -123,10 +123,7 @@ namespace Example.Scenes
             GameObject audio = Build.Child(root, "Audio");
             audio.AddComponent<AudioManager>();
             audio.AddComponent<SoundManager>();
-            Build.Add<LocalizationManager>(root, "Localization").locales = new[]
-            {
-                Resources.Load<LocaleDataContainer>("Locales/French"), Resources.Load<LocaleDataContainer>("Locales/English")
-            };
+            Build.Localization(root);
         }
 
         private static global::City CityPrefab((string Id, string Name, string Transit, (string Id, int[] Costs)[] Buildings) data)

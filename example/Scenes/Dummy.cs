@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Example.Scenes
 {
     /// <summary>The stand-in match round ("dummy"): Match3Dummy grants the round's rewards and goes back.</summary>
@@ -7,15 +5,7 @@ namespace Example.Scenes
     {
         public static void Register()
         {
-            Host.Builders["dummy"] = Create;
-        }
-
-        private static void Create()
-        {
-            GameObject round = Build.Root("Match3Dummy");
-            round.AddComponent<Match3Dummy>();
-            Build.Label(round, "Title", "Match round");
-            round.SetActive(true);
+            Host.Builders["dummy"] = () => Build.Scene<Match3Dummy>("Match3Dummy", d => Build.Label(d.gameObject, "Title", "Match round"));
         }
     }
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Example.Scenes
 {
     /// <summary>
@@ -9,16 +7,8 @@ namespace Example.Scenes
     {
         public static void Register()
         {
-            Host.Builders["Logo"] = () => Create<LogoFader>("Logo").LogoList = new[] { Build.Sprite("Logo") };
-            Host.Builders["Menu"] = () => Create<GaltatiaMenu>("Menu");
-        }
-
-        private static T Create<T>(string name) where T : MonoBehaviour
-        {
-            GameObject root = Build.Root(name);
-            T behaviour = root.AddComponent<T>();
-            root.SetActive(true);
-            return behaviour;
+            Host.Builders["Logo"] = () => Build.Scene<LogoFader>("Logo", l => l.LogoList = new[] { Build.Sprite("Logo") });
+            Host.Builders["Menu"] = () => Build.Scene<GaltatiaMenu>("Menu");
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
-using Parts = Example.Scenes.Build;
 
 namespace Example.Scenes
 {
@@ -15,36 +14,36 @@ namespace Example.Scenes
     {
         static partial void BuildStory(GameObject canvas)
         {
-            Sprite on = Parts.Sprite("On"), off = Parts.Sprite("Off");
+            Sprite on = Build.Sprite("On"), off = Build.Sprite("Off");
             StoryTaskWindow(canvas, on, off);
 
             Popup<NotEnoughCones>(canvas, "NotEnoughCones", out GameObject cones);
-            Parts.Label(cones, "Text", "Not enough cones! Win a level to earn more.");
-            Parts.Button(cones, "PlayNow");
+            Build.Label(cones, "Text", "Not enough cones! Win a level to earn more.");
+            Build.Button(cones, "PlayNow");
 
             GetRewardWindow rewardWindow = Popup<GetRewardWindow>(canvas, "GetRewardWindow", out GameObject reward);
-            SpineController present = Parts.Add<SpineController>(reward, "Present");
+            SpineController present = Build.Add<SpineController>(reward, "Present");
             present.m_delay = 0.25f;
-            StorySet(rewardWindow, ("m_present", present), ("m_coin", Parts.Add<Image>(reward, "Coin")), ("m_coinAmountText", Parts.Label(reward, "Coins")));
-            Parts.Button(reward, "Collect");
+            Build.Set(rewardWindow, ("m_present", present), ("m_coin", Build.Add<Image>(reward, "Coin")), ("m_coinAmountText", Build.Label(reward, "Coins")));
+            Build.Button(reward, "Collect");
 
             CongratulationsWindow congratulations = Popup<CongratulationsWindow>(canvas, "CongratulationsWindow", out GameObject congratulationsPanel);
-            Parts.Button(congratulationsPanel, "Continue");
+            Build.Button(congratulationsPanel, "Continue");
             congratulations.m_fireworks = new List<Fireworks>();
             for (int i = 0; i < 2; i++)
             {
-                Fireworks fireworks = Parts.Add<Fireworks>(congratulations.gameObject, "Fireworks" + i);
+                Fireworks fireworks = Build.Add<Fireworks>(congratulations.gameObject, "Fireworks" + i);
                 fireworks.m_delay = i * 0.5f;
-                StorySet(fireworks, ("m_congratulationsWindow", congratulations));
+                Build.Set(fireworks, ("m_congratulationsWindow", congratulations));
             }
 
             StoryDecorations(canvas, on, off);
-            Parts.Add<DialogueManager>(canvas, "Dialogue").m_letterSpeed = 60;
+            Build.Add<DialogueManager>(canvas, "Dialogue").m_letterSpeed = 60;
             StoryEnterName(canvas);
             StoryTutorial(canvas);
             StoryConesInfo(canvas);
 
-            Engine.Roots.SelectMany(r => r.GetComponentsInChildren<GameManager>(true)).First().m_presents = new[]
+            canvas.GetComponent<GameManager>().m_presents = new[]
             {
                 new PresentConfig { m_tasksToUnlock = 2, m_coinsReward = 300, m_nextTask = Resources.Load<TaskConfig>("Tasks/Task 3") },
                 new PresentConfig { m_tasksToUnlock = 2, m_coinsReward = 500, m_nextTask = Resources.Load<TaskConfig>("Tasks/Task 6") },
@@ -55,43 +54,43 @@ namespace Example.Scenes
         private static void StoryTaskWindow(GameObject canvas, Sprite on, Sprite off)
         {
             TaskWindow tasks = Popup<TaskWindow>(canvas, "TaskWindow", out GameObject window);
-            GameObject todo = Parts.Child(window, "ToDo");
-            RectTransform bar = Parts.Child(todo, "PresentBar").transform as RectTransform;
+            GameObject todo = Build.Child(window, "ToDo");
+            RectTransform bar = Build.Child(todo, "PresentBar").transform as RectTransform;
             bar.sizeDelta = new Vector2(400, 40);
-            Parts.Button(todo, "Present");
-            RectTransform list = Parts.Child(todo, "Tasks").transform as RectTransform;
+            Build.Button(todo, "Present");
+            RectTransform list = Build.Child(todo, "Tasks").transform as RectTransform;
             for (int i = 0; i < 3; i++)
             {
-                TaskItem slot = Parts.Add<TaskItem>(list.gameObject, "Slot" + i, false);
+                TaskItem slot = Build.Add<TaskItem>(list.gameObject, "Slot" + i, false);
                 slot.m_taskSpacing = -160;
-                StoryParts(StorySet(slot, ("m_rectTransform", slot.transform)), "m_itemImage", "m_itemName", "m_conesNeeded", "m_button",
+                StoryParts(Build.Set(slot, ("m_rectTransform", slot.transform)), "m_itemImage", "m_itemName", "m_conesNeeded", "m_button",
                     "m_lastConeAnimation", "m_lastConeAnimationText", "m_okIcon", "m_doItText", "m_openText");
             }
-            GameObject news = Parts.Child(window, "NewsFeed", false);
-            GameObject feed = Parts.Child(news, "Feed"), photos = Parts.Child(news, "Photos", false), friends = Parts.Child(news, "Friends", false);
-            GameObject profiles = Parts.Child(news, "Profiles", false);
-            Parts.Add<GetPlayerName>(feed, "Player");
+            GameObject news = Build.Child(window, "NewsFeed", false);
+            GameObject feed = Build.Child(news, "Feed"), photos = Build.Child(news, "Photos", false), friends = Build.Child(news, "Friends", false);
+            GameObject profiles = Build.Child(news, "Profiles", false);
+            Build.Add<GetPlayerName>(feed, "Player");
             string[] posts = { "Welcome to Ice Cream Town, &!", "& made the park lovely!" };
             string[] names = { "Grandpa", "Lucy" };
             for (int i = 0; i < 2; i++)
             {
-                FeedEntries entry = Parts.Add<FeedEntries>(feed, "Post" + (i + 1));
+                FeedEntries entry = Build.Add<FeedEntries>(feed, "Post" + (i + 1));
                 entry.m_saveData = SaveData.FeedUnlocked;
                 entry.m_amountToUnlock = i + 1;
-                Parts.Child(entry.gameObject, "Post");
-                StorySet(entry, ("m_rectTransform", entry.transform), ("m_avatar", Resources.Load<CharacterAvatar>("Characters/" + names[i])), ("m_text", posts[i]));
-                UBSD_Photos photo = Parts.Add<UBSD_Photos>(photos, "Photo" + (i + 1));
+                Build.Child(entry.gameObject, "Post");
+                Build.Set(entry, ("m_rectTransform", entry.transform), ("m_avatar", Resources.Load<CharacterAvatar>("Characters/" + names[i])), ("m_text", posts[i]));
+                UBSD_Photos photo = Build.Add<UBSD_Photos>(photos, "Photo" + (i + 1));
                 photo.m_saveData = SaveData.PhotosUnlocked;
                 photo.m_amountToUnlock = i + 1;
-                StorySet(photo, ("m_onVariant", Parts.Add<Image>(photo.gameObject, "Photo").gameObject), ("m_offVariant", Parts.Child(photo.gameObject, "Locked")));
-                UnlockBySaveData friend = Parts.Add<UnlockBySaveData>(friends, names[1 - i]);
+                Build.Set(photo, ("m_onVariant", Build.Add<Image>(photo.gameObject, "Photo").gameObject), ("m_offVariant", Build.Child(photo.gameObject, "Locked")));
+                UnlockBySaveData friend = Build.Add<UnlockBySaveData>(friends, names[1 - i]);
                 friend.m_saveData = SaveData.FriendsUnlocked;
                 friend.m_amountToUnlock = i + 1;
-                GameObject profile = Parts.Child(profiles, names[1 - i], false);
-                Parts.Label(profile, "Name", Resources.Load<CharacterAvatar>("Characters/" + names[1 - i]).m_name);
-                StorySet(Parts.Add<FriendsPhotoButton>(friend.gameObject, "Photo"), ("m_profileToOpen", profile.transform));
+                GameObject profile = Build.Child(profiles, names[1 - i], false);
+                Build.Label(profile, "Name", Resources.Load<CharacterAvatar>("Characters/" + names[1 - i]).m_name);
+                Build.Set(Build.Add<FriendsPhotoButton>(friend.gameObject, "Photo"), ("m_profileToOpen", profile.transform));
             }
-            StorySet(tasks, ("m_taskBarTransform", bar), ("m_taskBarText", Parts.Label(todo, "Percent")), ("m_taskList", list),
+            Build.Set(tasks, ("m_taskBarTransform", bar), ("m_taskBarText", Build.Label(todo, "Percent")), ("m_taskList", list),
                 ("m_mainWindowButtons", StoryTabs(window, on, off, ButtonSelectedVariant.Todo, ButtonSelectedVariant.Newsfeed)),
                 ("m_newsFeedButtons", StoryTabs(news, on, off, ButtonSelectedVariant.Feed, ButtonSelectedVariant.Photos, ButtonSelectedVariant.Friends)),
                 ("m_toDoWindow", todo), ("m_newsFeedWindow", news), ("m_feedWindow", feed), ("m_photosWindow", photos),
@@ -102,93 +101,94 @@ namespace Example.Scenes
         {
             return variants.Select((variant, i) =>
             {
-                Button button = Parts.Button(parent, variant + "Tab");
+                Button button = Build.Button(parent, variant + "Tab");
                 ButtonSelected tab = button.gameObject.AddComponent<ButtonSelected>();
                 tab.m_buttonVariant = variant;
                 tab.m_button = button;
                 ((Image)button.targetGraphic).sprite = i == 0 ? on : off;
-                return StorySet(tab, ("m_buttonImage", button.targetGraphic), ("m_buttonOn", on), ("m_buttonOff", off));
+                return Build.Set(tab, ("m_buttonImage", button.targetGraphic), ("m_buttonOn", on), ("m_buttonOff", off));
             }).ToArray();
         }
 
         private static void StoryDecorations(GameObject canvas, Sprite selected, Sprite notSelected)
         {
-            DecorationManager manager = Parts.Add<DecorationManager>(canvas, "Decoration");
-            GameObject panel = Parts.Child(manager.gameObject, "BottomPanel");
+            DecorationManager manager = Build.Add<DecorationManager>(canvas, "Decoration");
+            GameObject panel = Build.Child(manager.gameObject, "BottomPanel");
             manager.m_buttonsConfig = new DecorationManagerConfig[3];
             for (int i = 0; i < 3; i++)
             {
-                Image button = Parts.Add<Image>(panel, "Variant" + i);
+                Image button = Build.Add<Image>(panel, "Variant" + i);
                 button.gameObject.AddComponent<DecorationVariationButton>();
-                GameObject bubble = Parts.Child(button.gameObject, "Bubble"), coin = Parts.Child(bubble, "Coin");
+                GameObject bubble = Build.Child(button.gameObject, "Bubble"), coin = Build.Child(bubble, "Coin");
                 manager.m_buttonsConfig[i] = new DecorationManagerConfig
                 {
-                    m_selectionButtons = button, m_decorationImages = Parts.Add<Image>(button.gameObject, "Picture"),
-                    m_decorationBubble = bubble, m_decorationText = Parts.Label(bubble, "Name"),
-                    m_alreadyPurchased = Parts.Child(bubble, "Owned"), m_coin = coin, m_coinAmountText = Parts.Label(coin, "Price")
+                    m_selectionButtons = button, m_decorationImages = Build.Add<Image>(button.gameObject, "Picture"),
+                    m_decorationBubble = bubble, m_decorationText = Build.Label(bubble, "Name"),
+                    m_alreadyPurchased = Build.Child(bubble, "Owned"), m_coin = coin, m_coinAmountText = Build.Label(coin, "Price")
                 };
             }
-            StorySet(manager, ("m_bottomPanel", panel.transform), ("m_selectedBG", selected), ("m_notSelectedBG", notSelected));
+            Build.Set(manager, ("m_bottomPanel", panel.transform), ("m_selectedBG", selected), ("m_notSelectedBG", notSelected));
 
-            GameObject town = Parts.Root("Town");
+            GameObject town = Build.Root("Town");
             string[][] variants = { new[] { "Wooden table", "Marble table", "Golden table" }, new[] { "Green bench", "Red bench", "Stone bench" } };
             int[] taskNumbers = { 1, 4 };
             for (int t = 0; t < 2; t++)
             {
-                DecorationTaskManager task = Parts.Add<DecorationTaskManager>(town, "Task" + taskNumbers[t]);
+                DecorationTaskManager task = Build.Add<DecorationTaskManager>(town, "Task" + taskNumbers[t]);
                 task.m_task = Resources.Load<TaskConfig>("Tasks/Task " + taskNumbers[t]);
                 task.m_dialogueToPlay = Resources.Load<Dialogue>("Dialogues/Dialogue " + (t == 0 ? 2 : 5));
-                task.m_decorationConfig = variants[t].Select((name, i) => new DecorationConfig { m_name = name, m_sprite = Parts.Sprite(name), m_cost = i * 100 }).ToArray();
-                task.m_objectsToDisableAfter = new[] { Parts.Child(task.gameObject, "EmptySpot") };
-                SpriteRenderer item = Parts.Add<SpriteRenderer>(task.gameObject, task.m_task.m_itemSprite.name);
+                task.m_decorationConfig = variants[t].Select((name, i) => new DecorationConfig { m_name = name, m_sprite = Build.Sprite(name), m_cost = i * 100 }).ToArray();
+                task.m_objectsToDisableAfter = new[] { Build.Child(task.gameObject, "EmptySpot") };
+                SpriteRenderer item = Build.Add<SpriteRenderer>(task.gameObject, task.m_task.m_itemSprite.name);
                 ((RectTransform)item.transform).sizeDelta = new Vector2(2, 2);
                 item.transform.position = new Vector3(t * 4, 0, 0);
                 task.m_glowItem = item.gameObject.AddComponent<ItemBehaviour>();
                 task.m_glowItem.m_variations = task.m_decorationConfig.Select(c => c.m_sprite).ToArray();
                 task.m_objectsToDisableBefore = new[] { item.gameObject };
-                StorySet(task.m_glowItem, ("_neighbors", new List<ItemBehaviour>()));
+                Build.Set(task.m_glowItem, ("_neighbors", new List<ItemBehaviour>()));
             }
             town.SetActive(true);
         }
 
         private static void StoryEnterName(GameObject canvas)
         {
-            EnterNameManager enterName = Parts.Add<EnterNameManager>(canvas, "EnterName");
-            GameObject screen = Parts.Add<Image>(enterName.gameObject, "Screen").gameObject;
-            Parts.Label(screen, "Title", "What is your name?");
-            InputField field = Parts.Add<InputField>(screen, "Name");
-            field.textComponent = Parts.Label(field.gameObject, "Text");
-            Button ok = Parts.Button(screen, "OK");
+            EnterNameManager enterName = Build.Add<EnterNameManager>(canvas, "EnterName");
+            GameObject screen = Build.Add<Image>(enterName.gameObject, "Screen").gameObject;
+            Build.Label(screen, "Title", "What is your name?");
+            InputField field = Build.Add<InputField>(screen, "Name");
+            field.textComponent = Build.Label(field.gameObject, "Text");
+            Button ok = Build.Button(screen, "OK");
             ok.interactable = false;
-            Sprite gray = Parts.Sprite("Gray button");
+            Sprite gray = Build.Sprite("Gray button");
             ((Image)ok.targetGraphic).sprite = gray;
-            StorySet(enterName, ("m_background", Parts.Add<Image>(enterName.gameObject, "Background")), ("m_screen", screen.GetComponent<Image>()),
+            Build.Set(enterName, ("m_background", Build.Add<Image>(enterName.gameObject, "Background")), ("m_screen", screen.GetComponent<Image>()),
                 ("m_inputField", field), ("m_inputText", field.textComponent), ("m_okButton", ok.targetGraphic),
-                ("m_normalButton", Parts.Sprite("Button")), ("m_grayButton", gray));
+                ("m_normalButton", Build.Sprite("Button")), ("m_grayButton", gray));
         }
 
         private static void StoryTutorial(GameObject canvas)
         {
-            TutorialManager tutorial = Parts.Add<TutorialManager>(canvas, "Tutorial");
+            TutorialManager tutorial = Build.Add<TutorialManager>(canvas, "Tutorial");
             tutorial.m_taskManagerDialogueText = "Tap the task to do it.";
             tutorial.m_decorationDialogueText = "Choose how it looks.";
             tutorial.m_decorationChangeDialogueText = "Hold a decoration to change it.";
             tutorial.m_rewardDialogueText = "Open your present!";
             tutorial.m_newsFeedDialogueText = "See what your friends are up to.";
             tutorial.m_letterDialogueText = "You have a letter.";
-            GameObject bubble = Parts.Child(tutorial.gameObject, "Bubble");
-            StorySet(tutorial, ("m_dialogueTransform", bubble.transform), ("m_dialogueText", Parts.Label(bubble, "Text", "Tap the task button to see your tasks.")));
-            StorySet(tutorial, ("m_cutOut", new[] { "HUD", "Task", "Present" }.Select(n => Parts.Child(tutorial.gameObject, "CutOut" + n).transform).ToArray()));
+            GameObject bubble = Build.Child(tutorial.gameObject, "Bubble");
+            Build.Set(tutorial,
+                ("m_dialogueTransform", bubble.transform), ("m_dialogueText", Build.Label(bubble, "Text", "Tap the task button to see your tasks.")),
+                ("m_cutOut", new[] { "HUD", "Task", "Present" }.Select(n => Build.Child(tutorial.gameObject, "CutOut" + n).transform).ToArray()));
         }
 
         private static void StoryConesInfo(GameObject canvas)
         {
-            showCycle info = Parts.Add<showCycle>(canvas, "ConesInfo");
-            Image background = Parts.Add<Image>(info.gameObject, "Background");
+            showCycle info = Build.Add<showCycle>(canvas, "ConesInfo");
+            Image background = Build.Add<Image>(info.gameObject, "Background");
             background.color = new Color(0, 0, 0, 0.75f);
-            info.images = new[] { "WinLevels", "EarnCones", "DoTasks" }.Select(n => Parts.Add<Image>(background.gameObject, n)).ToArray();
-            info.arrows = Enumerable.Range(1, 2).Select(i => Parts.Add<Image>(background.gameObject, "Arrow" + i)).ToArray();
-            StorySet(info, ("m_background", background), ("m_tapToContinueGameObject", Parts.Label(background.gameObject, "Tap", "Tap to continue").gameObject));
+            info.images = new[] { "WinLevels", "EarnCones", "DoTasks" }.Select(n => Build.Add<Image>(background.gameObject, n)).ToArray();
+            info.arrows = Enumerable.Range(1, 2).Select(i => Build.Add<Image>(background.gameObject, "Arrow" + i)).ToArray();
+            Build.Set(info, ("m_background", background), ("m_tapToContinueGameObject", Build.Label(background.gameObject, "Tap", "Tap to continue").gameObject));
         }
 
         /// <summary>Gives the named fields blank parts under the target, for a component used before it wakes.</summary>
@@ -196,19 +196,10 @@ namespace Example.Scenes
         {
             foreach (string field in fields)
             {
-                FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-                GameObject part = Parts.Child(target.gameObject, field);
+                FieldInfo info = Build.Field(target, field);
+                GameObject part = Build.Child(target.gameObject, field);
                 info.SetValue(target, info.FieldType == typeof(GameObject) ? part : part.AddComponent(info.FieldType));
             }
-        }
-
-        private static T StorySet<T>(T target, params (string field, object value)[] values)
-        {
-            foreach ((string field, object value) in values)
-            {
-                Field(target, field, value);
-            }
-            return target;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,7 +27,7 @@ namespace Example.Scenes
             ModelsSceneManager models = world.AddComponent<ModelsSceneManager>();
             models.m_models = new[] { Model(world, "Grandpa"), Model(world, "Lucy") };
             models.m_talkBubble = Build.Add<TalkBubbleBehaviour>(world, "TalkBubble");
-            Field(models.m_talkBubble, "_follow", models.m_models[0]);
+            Build.Set(models.m_talkBubble, ("_follow", models.m_models[0]));
             models.m_constructionEffect = Engine.Prefab("ConstructionEffect");
 
             GameObject canvas = Build.Root("Canvas");
@@ -39,17 +38,17 @@ namespace Example.Scenes
             GameObject hud = Build.Child(canvas, "HUD");
             HUDManager hudManager = hud.AddComponent<HUDManager>();
             GameObject lives = Build.Child(hud, "Lives"), coins = Build.Child(hud, "Coins"), cones = Build.Child(hud, "Cones");
-            Field(hudManager, "m_heartIcon", lives.transform);
-            Field(hudManager, "m_heartNumberText", Build.Label(lives, "Number", "5"));
-            Field(hudManager, "m_heartTimerText", Build.Label(lives, "Timer", "Full"));
-            Field(hudManager, "m_coinIcon", coins.transform);
-            Field(hudManager, "m_coinText", Build.Label(coins, "Number"));
-            Field(hudManager, "m_coneIcon", cones.transform);
-            Field(hudManager, "m_coneText", Build.Label(cones, "Number"));
-            Field(hudManager, "m_taskButton", Build.Button(hud, "TaskButton").targetGraphic);
+            Build.Set(hudManager,
+                ("m_heartIcon", lives.transform),
+                ("m_heartNumberText", Build.Label(lives, "Number", "5")),
+                ("m_heartTimerText", Build.Label(lives, "Timer", "Full")),
+                ("m_coinIcon", coins.transform),
+                ("m_coinText", Build.Label(coins, "Number")),
+                ("m_coneIcon", cones.transform),
+                ("m_coneText", Build.Label(cones, "Number")),
+                ("m_taskButton", Build.Button(hud, "TaskButton").targetGraphic));
             Button play = Build.Button(hud, "PlayButton");
-            Field(hudManager, "m_playButton", play.targetGraphic);
-            Field(hudManager, "m_playButtonText", Build.Label(play.gameObject, "Level"));
+            Build.Set(hudManager, ("m_playButton", play.targetGraphic), ("m_playButtonText", Build.Label(play.gameObject, "Level")));
 
             VideoManager video = Build.Add<VideoManager>(canvas, "Video");
             video.m_cutOutFinalSize = 3000;
@@ -66,17 +65,19 @@ namespace Example.Scenes
             Build.Add<NoConnectionDialogue>(start.gameObject, "NoConnection").m_window = Build.Label(start.gameObject, "NoConnectionWindow", "No connection").gameObject;
 
             NoMoreLivesWindow livesWindow = Popup<NoMoreLivesWindow>(canvas, "LivesWindow", out GameObject livesPanel);
-            Field(livesWindow, "m_window1", Build.Sprite("NoLives"));
-            Field(livesWindow, "m_window2", Build.Sprite("SomeLives"));
-            Field(livesWindow, "m_window3", Build.Sprite("FullLives"));
-            Field(livesWindow, "m_windowImage", Build.Add<Image>(livesPanel, "Picture"));
-            Field(livesWindow, "m_nextLifeText", Build.Label(livesPanel, "NextLife"));
-            Field(livesWindow, "m_replenishText", Build.Label(livesPanel, "RefillPrice", "100"));
+            Build.Set(livesWindow,
+                ("m_window1", Build.Sprite("NoLives")),
+                ("m_window2", Build.Sprite("SomeLives")),
+                ("m_window3", Build.Sprite("FullLives")),
+                ("m_windowImage", Build.Add<Image>(livesPanel, "Picture")),
+                ("m_nextLifeText", Build.Label(livesPanel, "NextLife")),
+                ("m_replenishText", Build.Label(livesPanel, "RefillPrice", "100")));
 
             PlayLevel level = Popup<PlayLevel>(canvas, "PlayLevel", out GameObject levelPanel);
-            Field(level, "m_levelNumber", Build.Label(levelPanel, "Level"));
-            Field(level, "m_objectivesIcons", Enumerable.Range(1, 3).Select(i => Build.Add<Image>(levelPanel, "Goal" + i + "Icon")).ToArray());
-            Field(level, "m_objectivesText", Enumerable.Range(1, 3).Select(i => Build.Label(levelPanel, "Goal" + i)).ToArray());
+            Build.Set(level,
+                ("m_levelNumber", Build.Label(levelPanel, "Level")),
+                ("m_objectivesIcons", Enumerable.Range(1, 3).Select(i => Build.Add<Image>(levelPanel, "Goal" + i + "Icon")).ToArray()),
+                ("m_objectivesText", Enumerable.Range(1, 3).Select(i => Build.Label(levelPanel, "Goal" + i)).ToArray()));
 
             Popup<UpdateGameWindow>(canvas, "UpdateGame", out GameObject updatePanel);
             Build.Label(updatePanel, "Text", "A new update is ready");
@@ -113,7 +114,7 @@ namespace Example.Scenes
         private static HighlightAnimation Highlight(Button button)
         {
             HighlightAnimation highlight = Build.Add<HighlightAnimation>(button.gameObject, "Highlight");
-            Field(highlight, "m_highlight", Build.Add<Image>(highlight.gameObject, "Shine").rectTransform);
+            Build.Set(highlight, ("m_highlight", Build.Add<Image>(highlight.gameObject, "Shine").rectTransform));
             button.gameObject.SetActive(false);
             return highlight;
         }
@@ -125,19 +126,8 @@ namespace Example.Scenes
             window.m_background = Build.Add<Image>(window.gameObject, "Background");
             window.m_background.color = new Color(0, 0, 0, 0.6f);
             panel = Build.Child(window.gameObject, "Window");
-            Field(window, "m_window", panel.transform);
+            Build.Set(window, ("m_window", panel.transform));
             return window;
-        }
-
-        /// <summary>Sets a field as the scene file would, private or inherited ones too.</summary>
-        private static void Field(object target, string name, object value)
-        {
-            System.Type type = target.GetType();
-            while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
-            {
-                type = type.BaseType;
-            }
-            type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(target, value);
         }
     }
 }

@@ -26,10 +26,7 @@ namespace Example.Scenes
             // Started on its own (not from the splash), the level brings the kept managers it needs.
             if (GameSceneManager.Instance == null)
             {
-                GameObject kept = Build.Root("GameSceneManager");
-                kept.AddComponent<GameSceneManager>().Loader = Engine.Prefab("Loader").transform;
-                kept.AddComponent<SaveManager>();
-                kept.SetActive(true);
+                Splash.Kept();
             }
             if (BankManager.Instance == null)
             {

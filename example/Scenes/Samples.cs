@@ -13,25 +13,15 @@ namespace Example.Scenes
     {
         public static void Register()
         {
-            Host.Builders["Benchmark03"] = () => Create<Benchmark03>("Benchmark03", b => b.TheFont = new Font { name = "LiberationSans", material = new Material() });
-            Host.Builders["AccessTokenMenu"] = () => Create<AccessTokenMenu>("AccessTokenMenu");
-            Host.Builders["AppEvents"] = () => Create<AppEvents>("AppEvents");
-            Host.Builders["AppLinks"] = () => Create<AppLinks>("AppLinks");
-            Host.Builders["Pay"] = () => Create<Pay>("Pay");
+            Host.Builders["Benchmark03"] = () => Build.Scene<Benchmark03>("Benchmark03", b => b.TheFont = new Font { name = "LiberationSans", material = new Material() });
+            Host.Builders["AccessTokenMenu"] = () => Build.Scene<AccessTokenMenu>("AccessTokenMenu");
+            Host.Builders["AppEvents"] = () => Build.Scene<AppEvents>("AppEvents");
+            Host.Builders["AppLinks"] = () => Build.Scene<AppLinks>("AppLinks");
+            Host.Builders["Pay"] = () => Build.Scene<Pay>("Pay");
             Host.Builders["lightningEffect"] = Lightning;
             Host.Builders["highlight"] = Highlight;
             Host.Builders["chairAnimation"] = Chairs;
-            Host.Builders["HighlightAnimation"] = () => Create<HighlightAnimation>("HighlightAnimation");
-        }
-
-        /// <summary>A root with the behaviour; the root wakes after the builder has set its data.</summary>
-        private static T Create<T>(string name, System.Action<T> data = null) where T : MonoBehaviour
-        {
-            GameObject root = Build.Root(name);
-            T behaviour = root.AddComponent<T>();
-            data?.Invoke(behaviour);
-            root.SetActive(true);
-            return behaviour;
+            Host.Builders["HighlightAnimation"] = () => Build.Scene<HighlightAnimation>("HighlightAnimation");
         }
 
         private static void Lightning()
@@ -45,7 +35,7 @@ namespace Example.Scenes
             bolt.AddComponent<LightningBoltScript>();
             GameObject explosion = Engine.Prefab("Explosion");
             explosion.AddComponent<ParticleSystem>();
-            Create<lightningEffect>("lightningEffect", e =>
+            Build.Scene<lightningEffect>("lightningEffect", e =>
             {
                 e.p_lightning = bolt;
                 e.p_explosion = explosion;
@@ -54,7 +44,7 @@ namespace Example.Scenes
 
         private static void Highlight()
         {
-            Create<highlight>("highlight", h =>
+            Build.Scene<highlight>("highlight", h =>
             {
                 h.ellipse = Build.Add<Image>(h.gameObject, "Ellipse");
                 h.ellipse.sprite = Build.Sprite("ellipse");
@@ -63,7 +53,7 @@ namespace Example.Scenes
 
         private static void Chairs()
         {
-            Create<chairAnimation>("chairAnimation", c =>
+            Build.Scene<chairAnimation>("chairAnimation", c =>
             {
                 c.chair1 = Piece(c.gameObject, "Chair1", -2, 0);
                 c.chair2 = Piece(c.gameObject, "Chair2", 0, 1);

@@ -11,18 +11,24 @@ namespace Example.Scenes
             Host.Builders["Splash"] = Create;
         }
 
-        private static void Create()
+        /// <summary>The object kept across scenes: the scene manager and the save.</summary>
+        public static void Kept()
         {
             GameObject kept = Build.Root("GameSceneManager");
             kept.AddComponent<GameSceneManager>();
             kept.AddComponent<SaveManager>();
+            kept.SetActive(true);
+        }
+
+        private static void Create()
+        {
+            Kept();
             GameObject splash = Build.Root("Splash");
             FirstScene first = splash.AddComponent<FirstScene>();
             first.SplashBack = Build.Child(splash, "SplashBack");
             first.SplashVideo = Build.Child(splash, "SplashVideo");
             first.m_loadingBar = Build.Add<Image>(splash, "LoadingBar");
             first.m_loadingBar.fillAmount = 0;
-            kept.SetActive(true);
             splash.SetActive(true);
         }
     }

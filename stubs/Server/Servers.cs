@@ -119,7 +119,7 @@ namespace Stubs.Server
 
         private readonly Dictionary<string, string> m_tokens = new Dictionary<string, string>();
         private readonly Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
-        private readonly List<string> m_purchases = new List<string>();
+        private int m_purchases;
 
         public void Handle(HttpListenerContext context)
         {
@@ -173,8 +173,7 @@ namespace Stubs.Server
                     break;
                 case "subscription":
                 case "transaction":
-                    m_purchases.Add(route + " " + token + " " + form);
-                    Servers.Reply(context, 200, JsonConvert.SerializeObject(new { recorded = m_purchases.Count }));
+                    Servers.Reply(context, 200, JsonConvert.SerializeObject(new { recorded = ++m_purchases }));
                     break;
                 default:
                     Servers.Reply(context, 404, "{\"error\":\"not found\"}");

@@ -17,22 +17,22 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
+        private static bool s_initialized;
+
         static Advertisement()
         {
-            Engine.Resetting += () => isInitialized = false;
+            Engine.Resetting += () => s_initialized = false;
         }
-
-        public static bool isInitialized { get; private set; }
 
         public static void Initialize(string gameId)
         {
             Debug.Log("[Ads] initialised for game " + gameId);
-            isInitialized = true;
+            s_initialized = true;
         }
 
         public static bool IsReady(string placementId)
         {
-            return isInitialized;
+            return s_initialized;
         }
 
         public static void Show(string placementId, ShowOptions showOptions)

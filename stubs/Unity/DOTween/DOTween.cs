@@ -5,9 +5,21 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InQuad, OutQuad, InQuint, InBack, OutBack }
+    public enum Ease
+    {
+        Linear,
+        InQuad,
+        OutQuad,
+        InQuint,
+        InBack,
+        OutBack
+    }
 
-    public enum LoopType { Restart, Yoyo }
+    public enum LoopType
+    {
+        Restart,
+        Yoyo
+    }
 
     public delegate void TweenCallback();
 
@@ -268,11 +280,6 @@ namespace DG.Tweening
         internal static Func<Vector3, Vector3, float, Vector3> Lerp3(bool snap)
         {
             return (a, b, t) => new Vector3(Lerp(a.x, b.x, t, snap), Lerp(a.y, b.y, t, snap), Lerp(a.z, b.z, t, snap));
-        }
-
-        internal static Color LerpC(Color a, Color b, float t)
-        {
-            return new Color(Lerp(a.r, b.r, t, false), Lerp(a.g, b.g, t, false), Lerp(a.b, b.b, t, false), Lerp(a.a, b.a, t, false));
         }
     }
 

@@ -74,12 +74,12 @@ namespace DG.Tweening
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
         {
-            return Add(target, () => target.color, c => target.color = c, endValue, duration, DOTween.LerpC);
+            return Add(target, () => target.color, c => target.color = c, endValue, duration, Color.LerpUnclamped);
         }
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
         {
-            return Add(target, () => target.color, c => target.color = c, endValue, duration, DOTween.LerpC);
+            return Add(target, () => target.color, c => target.color = c, endValue, duration, Color.LerpUnclamped);
         }
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)

@@ -75,7 +75,7 @@ namespace Facebook.Unity
         {
             if (Graph == null)
             {
-                callback?.Invoke(new Result(new Dictionary<string, object> { { "cancelled", true } }, null, true));
+                callback?.Invoke(Result.Cancel());
                 return;
             }
             // The user grants what was asked (public_profile always) and the graph allows; earlier grants stay.
@@ -214,7 +214,7 @@ namespace Facebook.Unity
             List<string> recipients = to?.ToList() ?? new List<string>();
             if (!IsLoggedIn || recipients.Count == 0)
             {
-                callback?.Invoke(IsLoggedIn ? new Result(new Dictionary<string, object> { { "cancelled", true } }, null, true) : Result.Fail("Not logged in."));
+                callback?.Invoke(IsLoggedIn ? Result.Cancel() : Result.Fail("Not logged in."));
                 return;
             }
             string id = (++s_lastRequest).ToString();

@@ -124,5 +124,7 @@ namespace Facebook.Unity
             var error = new Dictionary<string, object> { { "message", message }, { "type", "GraphMethodException" } };
             return new Result(new Dictionary<string, object> { { "error", error } }, message);
         }
+
+        public static Result Cancel() => new Result(new Dictionary<string, object> { { "cancelled", true } }, null, true);
     }
 }

@@ -7,10 +7,10 @@ namespace Lean
 {
     public class LeanFinger
     {
-        public Vector2 StartScreenPosition;
-        public Vector2 ScreenPosition;
-        public Vector2 LastScreenPosition;
-        public float Age;
+        internal Vector2 StartScreenPosition;
+        internal Vector2 ScreenPosition;
+        internal Vector2 LastScreenPosition;
+        internal float Age;
 
         public Vector2 SwipeDelta => ScreenPosition - StartScreenPosition;
     }
@@ -36,11 +36,6 @@ namespace Lean
                 OnDrag = null;
                 OnFingerSwipe = null;
             };
-        }
-
-        static float Length(Vector2 v)
-        {
-            return MathF.Sqrt(v.x * v.x + v.y * v.y);
         }
 
         // Fingers follow the touches by index; a finger seen in the previous frame has a last position.
@@ -70,14 +65,14 @@ namespace Lean
             s_fingers.RemoveRange(touches.Length, s_fingers.Count - touches.Length);
             if (touches.Length == 2 && known[0] && known[1])
             {
-                float last = Length(s_fingers[0].LastScreenPosition - s_fingers[1].LastScreenPosition);
-                float now = Length(s_fingers[0].ScreenPosition - s_fingers[1].ScreenPosition);
+                float last = (s_fingers[0].LastScreenPosition - s_fingers[1].LastScreenPosition).magnitude;
+                float now = (s_fingers[0].ScreenPosition - s_fingers[1].ScreenPosition).magnitude;
                 if (last > 0f && now != last)
                 {
                     OnPinch?.Invoke(now / last);
                 }
             }
-            if (touches.Length == 1 && known[0] && Length(s_fingers[0].ScreenPosition - s_fingers[0].LastScreenPosition) > 0f)
+            if (touches.Length == 1 && known[0] && (s_fingers[0].ScreenPosition - s_fingers[0].LastScreenPosition).magnitude > 0f)
             {
                 OnDrag?.Invoke(s_fingers[0].ScreenPosition - s_fingers[0].LastScreenPosition);
             }
@@ -87,7 +82,7 @@ namespace Lean
                 {
                     LeanFinger finger = s_fingers[i];
                     s_fingers.RemoveAt(i);
-                    if (finger.Age <= SwipeTime && Length(finger.SwipeDelta) >= SwipeThreshold)
+                    if (finger.Age <= SwipeTime && finger.SwipeDelta.magnitude >= SwipeThreshold)
                     {
                         OnFingerSwipe?.Invoke(finger);
                     }

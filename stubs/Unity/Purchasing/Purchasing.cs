@@ -36,18 +36,15 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, string storeSpecificId, ProductType type)
+        internal ProductDefinition(string id, string storeSpecificId)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
 
         public string id { get; }
 
         public string storeSpecificId { get; }
-
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
@@ -214,7 +211,7 @@ namespace UnityEngine.Purchasing
         {
             // The stand-in store is Google Play's: its id from storeIDs, else the product id.
             string storeId = storeIDs?.FirstOrDefault(s => s.Key == GooglePlay.Name).Value ?? id;
-            products.Add(new ProductDefinition(id, storeId, type));
+            products.Add(new ProductDefinition(id, storeId));
             return this;
         }
 

@@ -6,6 +6,9 @@ using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 
+// Only the tests' own calls may pay (the host's "call" reaches public members only).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace UnityEngine.Purchasing
 {
     public static class UnityPurchasing
@@ -60,7 +63,7 @@ namespace UnityEngine.Purchasing
 
         // For tests only: the player pays for productId in the latest store that sells it; the store makes a signed
         // receipt and hands the purchase to its listener (instead of a pending purchase's failure).
-        public static PurchaseProcessingResult CompleteTestPurchase(string productId)
+        internal static PurchaseProcessingResult CompleteTestPurchase(string productId)
         {
             Store store = s_stores.Last(s => s.products.WithID(productId) != null);
             Product product = store.products.WithID(productId);

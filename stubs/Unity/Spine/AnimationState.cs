@@ -182,6 +182,5 @@ namespace Spine
 
     public class AtlasPage
     {
-        public string name;
     }
 }

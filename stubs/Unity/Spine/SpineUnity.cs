@@ -73,24 +73,11 @@ namespace Spine.Unity
         public string startingAnimation;
         public bool startingLoop;
         [NonSerialized] AnimationState m_state;
-        [NonSerialized] Skeleton m_skeleton;
 
         public AnimationState AnimationState => m_state;
 
-        public Skeleton Skeleton => m_skeleton;
-
         void Awake()
         {
-            Initialize(false);
-        }
-
-        public void Initialize(bool overwrite)
-        {
-            if (m_state != null && !overwrite)
-            {
-                return;
-            }
-            m_skeleton = new Skeleton();
             m_state = Spine.AnimationState.Create(this, n => SkeletonDataAsset.Find(skeletonDataAsset, n), startingAnimation, startingLoop);
         }
     }

@@ -205,10 +205,7 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height)
         {
-            format = textureFormat;
         }
-
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
         // Takes the size of a PNG or JPEG image; anything else gives the blank 8x8 texture Unity shows for a failed image.
         internal bool LoadImage(byte[] data)
@@ -240,11 +237,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
     }
 
     public class Material : Object
@@ -252,7 +247,6 @@ namespace UnityEngine
         private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
         public void SetFloat(string name, float value) => m_floats[name] = value;
-        public float GetFloat(string name) => m_floats.TryGetValue(name, out var v) ? v : 0;
     }
 
     public class Font : Object

@@ -15,7 +15,7 @@ namespace UnityEngine
             get
             {
                 var cameras = Engine.ActiveComponents().OfType<Camera>().ToList();
-                return cameras.FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
+                return cameras.FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera") ?? cameras.FirstOrDefault();
             }
         }
 
@@ -98,7 +98,6 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1;
     }
 
     public class Animator : Behaviour
@@ -106,7 +105,6 @@ namespace UnityEngine
         private readonly HashSet<string> m_triggers = new HashSet<string>();
 
         public void SetTrigger(string name) => m_triggers.Add(name);
-        public void ResetTrigger(string name) => m_triggers.Remove(name);
     }
 
     // Clips are not played frame by frame: Play records the clip that plays now.
@@ -114,7 +112,6 @@ namespace UnityEngine
     {
         private string m_playing;
 
-        public bool isPlaying => m_playing != null;
         public bool IsPlaying(string name) => m_playing == name;
 
         public bool Play(string animation)
@@ -122,42 +119,30 @@ namespace UnityEngine
             m_playing = animation;
             return true;
         }
-
-        public void Stop() => m_playing = null;
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; } = true;
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     // A body moved by its velocity and gravity each frame; AddForce is an impulse over one physics step.
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1;
-        public float gravityScale { get; set; } = 1;
+        private Vector2 m_velocity;
 
-        public void AddForce(Vector2 force) => velocity += force / mass * 0.02f;
+        public void AddForce(Vector2 force) => m_velocity += force * 0.02f;
 
         private void Update()
         {
-            velocity += new Vector2(0, -9.81f) * gravityScale * Time.deltaTime;
-            transform.position += (Vector3)(velocity * Time.deltaTime);
+            m_velocity += new Vector2(0, -9.81f) * Time.deltaTime;
+            transform.position += (Vector3)(m_velocity * Time.deltaTime);
         }
     }
 }
 
 namespace UnityEngine.Video
 {
-    public class VideoClip : Object
-    {
-        public double length { get; set; } = 3;
-    }
-
-    // Plays its clip's length (3 s without a clip) in unscaled time, then raises loopPointReached; it starts over when isLooping.
+    // Plays a 3 s clip in unscaled time, then raises loopPointReached; it starts over when isLooping.
     public class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
@@ -165,14 +150,10 @@ namespace UnityEngine.Video
         private double m_played = -1;
 
         public event EventHandler loopPointReached;
-        public VideoClip clip { get; set; }
         public bool isLooping { get; set; }
         public float targetCameraAlpha { get; set; } = 1;
-        public bool isPlaying => m_played >= 0;
-        public double time => Math.Max(m_played, 0);
 
         public void Play() => m_played = Math.Max(m_played, 0);
-        public void Stop() => m_played = -1;
 
         private void Update()
         {
@@ -181,7 +162,7 @@ namespace UnityEngine.Video
                 return;
             }
             m_played += Time.unscaledDeltaTime;
-            if (m_played >= (clip != null ? clip.length : 3) - 1e-6)
+            if (m_played >= 3 - 1e-6)
             {
                 m_played = isLooping ? 0 : -1;
                 loopPointReached?.Invoke(this);

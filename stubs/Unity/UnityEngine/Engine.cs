@@ -639,7 +639,7 @@ namespace UnityEngine
 
         private static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { m_active = source.m_active, tag = source.tag, layer = source.layer };
+            var go = new GameObject(source.name) { m_active = source.m_active, tag = source.tag };
             map[source] = go;
             map[source.transform] = go.transform;
             foreach (var c in source.m_components.Skip(1))
@@ -767,6 +767,5 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => Engine.FrameStep;
         public static float time => (float)Engine.s_time;
         public static float unscaledTime => Engine.s_frame * Engine.FrameStep;
-        public static int frameCount => Engine.s_frame;
         public static float timeScale { get; set; } = 1;
     }
 
@@ -66,8 +65,7 @@ namespace UnityEngine
             {
                 foreach (var p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
                 {
-                    s_values[p.Name] = p.Value.Type == JTokenType.Integer ? p.Value.Value<int>() :
-                        p.Value.Type == JTokenType.Float ? p.Value.Value<float>() : (object)p.Value.ToString();
+                    s_values[p.Name] = p.Value.Type == JTokenType.Integer ? p.Value.Value<int>() : (object)p.Value.ToString();
                 }
             }
         }
@@ -86,10 +84,8 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => s_values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => s_values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => s_values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => s_values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
 
         public static void DeleteKey(string key)
@@ -136,9 +132,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => s_mouse;
         public static Touch[] touches => (Touch[])s_touches.Clone();
-        public static int touchCount => s_touches.Length;
         public static Touch GetTouch(int index) => s_touches[index];
-        public static bool GetMouseButton(int button) => button == s_button && s_pressed;
         public static bool GetMouseButtonDown(int button) => button == s_button && s_down;
         public static bool GetMouseButtonUp(int button) => button == s_button && s_up;
 

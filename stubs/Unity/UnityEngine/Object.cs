@@ -45,7 +45,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => Alive(o);
 
         public static void Destroy(Object obj, float t = 0) => Engine.ScheduleDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.Keep(target);
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, true, null);
@@ -58,7 +57,6 @@ namespace UnityEngine
             Engine.Clone(original, parent, true, position);
 
         public static T FindObjectOfType<T>() where T : Object => Engine.ActiveComponents().OfType<T>().FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.ActiveComponents().OfType<T>().ToArray();
     }
 
     public sealed class GameObject : Object
@@ -82,10 +80,8 @@ namespace UnityEngine
         public Transform transform => (Transform)m_components[0];
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => m_active;
         public bool activeInHierarchy => m_active && (transform.m_parent == null || transform.m_parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -159,7 +155,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => name.Contains('/') ? Engine.FindPath(name.TrimStart('/'), false) : Engine.ActiveObjects().FirstOrDefault(g => g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.ActiveObjects().FirstOrDefault(g => g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
     }
 
     public class Component : Object
@@ -171,8 +166,6 @@ namespace UnityEngine
 
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject.transform;
-        public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
-        public bool CompareTag(string t) => m_gameObject.tag == t;
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
@@ -210,8 +203,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.m_owner == this);
         public void Invoke(string methodName, float time) => Engine.s_invokes.Add((this, methodName, Engine.s_time + time));
-        public void CancelInvoke() => Engine.s_invokes.RemoveAll(i => i.target == this);
-        public bool IsInvoking(string methodName) => Engine.s_invokes.Any(i => i.target == this && i.method == methodName);
     }
 
     public class ScriptableObject : Object
@@ -236,10 +227,7 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
         public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
         public Vector3 localEulerAngles { get => m_localEulerAngles; set => m_localEulerAngles = value; }
-        public Vector3 eulerAngles => m_parent == null ? m_localEulerAngles : m_parent.eulerAngles + m_localEulerAngles;
-        public Quaternion rotation { get => Quaternion.identity; set => m_localEulerAngles = Vector3.zero; }
         public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
-        public Transform parent { get => m_parent; set => SetParent(value); }
         public Transform root => m_parent == null ? this : m_parent.root;
         public int childCount => m_children.Count;
 
@@ -250,20 +238,18 @@ namespace UnityEngine
             set => m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value);
         }
 
-        public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
+        private Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
 
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            Vector3 d = p - position, s = lossyScale;
-            return new Vector3(s.x != 0 ? d.x / s.x : 0, s.y != 0 ? d.y / s.y : 0, s.z != 0 ? d.z / s.z : 0);
-        }
+        private Vector3 InverseTransformPoint(Vector3 p) => Divide(p - position, lossyScale);
+
+        // Component-wise a / b, 0 where b is 0.
+        private static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(b.x != 0 ? a.x / b.x : 0, b.y != 0 ? a.y / b.y : 0, b.z != 0 ? a.z / b.z : 0);
 
         public Transform GetChild(int index) => m_children[index];
-        public int GetSiblingIndex() => Siblings().IndexOf(this);
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public void SetSiblingIndex(int index)
+        private void SetSiblingIndex(int index)
         {
             var list = Siblings();
             list.Remove(this);
@@ -309,8 +295,7 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = world;
-                Vector3 ps = newParent != null ? newParent.lossyScale : Vector3.one;
-                m_localScale = new Vector3(ps.x != 0 ? scale.x / ps.x : 0, ps.y != 0 ? scale.y / ps.y : 0, ps.z != 0 ? scale.z / ps.z : 0);
+                m_localScale = Divide(scale, newParent != null ? newParent.lossyScale : Vector3.one);
             }
             Engine.Refresh(gameObject);
         }
@@ -326,7 +311,6 @@ namespace UnityEngine
         public Vector2 sizeDelta { get => m_sizeDelta; set => m_sizeDelta = value; }
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
-        public Rect rect => new Rect(-m_sizeDelta.x / 2, -m_sizeDelta.y / 2, m_sizeDelta.x, m_sizeDelta.y);
 
         public Vector2 offsetMin
         {

@@ -39,7 +39,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => m_calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_calls.Remove(call);
 
         public void Invoke(T0 arg0)
         {
@@ -58,8 +57,6 @@ namespace UnityEngine.UI
         private Color m_color = Color.white;
 
         public virtual Color color { get => m_color; set => m_color = value; }
-        public virtual Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => (RectTransform)transform;
 
         // Only an Image has a native size: its sprite's.
@@ -77,8 +74,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public virtual string text { get; set; } = "";
-        public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 
     public class Selectable : MonoBehaviour
@@ -95,7 +90,7 @@ namespace UnityEngine.UI
         {
         }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         // What a tap on the button does: onClick when the button is active and interactable.
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -115,7 +110,7 @@ namespace UnityEngine.UI
 
         private bool m_isOn = true;
 
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        public ToggleEvent onValueChanged { get; } = new ToggleEvent();
 
         public bool isOn
         {
@@ -141,14 +136,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         private string m_text = "";
-
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public OnChangeEvent onEndEdit { get; set; } = new OnChangeEvent();
 
         // The Text that shows what was typed.
         public Text textComponent { get; set; }
@@ -158,14 +146,10 @@ namespace UnityEngine.UI
             get => m_text;
             set
             {
-                if (m_text != (value ?? ""))
+                m_text = value ?? "";
+                if (textComponent != null)
                 {
-                    m_text = value ?? "";
-                    if (textComponent != null)
-                    {
-                        textComponent.text = m_text;
-                    }
-                    onValueChanged.Invoke(m_text);
+                    textComponent.text = m_text;
                 }
             }
         }
@@ -182,12 +166,12 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
 
-        // The live raycast-target graphics whose rect (sizeDelta scaled, around the position, in screen pixels) holds the point, topmost first.
+        // The live graphics whose rect (sizeDelta scaled, around the position, in screen pixels) holds the point, topmost first.
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
             raycastResults.AddRange(Engine.ActiveComponents().OfType<UI.Graphic>().Reverse()
-                .Where(g => g.isActiveAndEnabled && g.raycastTarget && Engine.Hit(g.transform, eventData.position))
+                .Where(g => g.isActiveAndEnabled && Engine.Hit(g.transform, eventData.position))
                 .Select(g => new RaycastResult { gameObject = g.gameObject, screenPosition = eventData.position }));
         }
     }

@@ -12,14 +12,14 @@ namespace UnityEngine
 {
     internal static class Http
     {
-        private static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+        private static readonly HttpClient s_client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseProxy = false }) { Timeout = TimeSpan.FromSeconds(20) };
 
         // Sends synchronously; a request that never reaches a server answers code 0 and the reason as its error.
         internal static (long code, byte[] body, string error) Send(string method, string url, byte[] body, string contentType, IDictionary headers)
         {
             try
             {
-                // This machine has no network beyond itself: a request for another host is never sent.
+                // This machine has no network beyond itself: a request for another host is never sent, nor redirected or proxied.
                 if (!new Uri(url).IsLoopback)
                 {
                     return (0, new byte[0], "Cannot resolve destination host");
@@ -79,15 +79,13 @@ namespace UnityEngine
 
         public WWW(string url, byte[] postData, Hashtable headers)
         {
-            this.url = url;
-            (_, bytes, error) = Http.Send(postData != null ? "POST" : "GET", url, postData, Http.FormType, headers);
+            (_, m_bytes, error) = Http.Send(postData != null ? "POST" : "GET", url, postData, Http.FormType, headers);
         }
 
-        public string url { get; }
-        public byte[] bytes { get; }
+        private readonly byte[] m_bytes;
+
         public string error { get; }
-        public string text => Encoding.UTF8.GetString(bytes);
-        public bool isDone => true;
+        public string text => Encoding.UTF8.GetString(m_bytes);
         public override bool keepWaiting => false;
 
         public Texture2D texture
@@ -95,12 +93,12 @@ namespace UnityEngine
             get
             {
                 var texture = new Texture2D(8, 8);
-                texture.LoadImage(bytes);
+                texture.LoadImage(m_bytes);
                 return texture;
             }
         }
 
-        public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
+        public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(m_bytes);
     }
 }
 
@@ -108,54 +106,46 @@ namespace UnityEngine.Networking
 {
     public class DownloadHandler
     {
-        public byte[] data { get; internal set; }
-        public string text => data != null ? Encoding.UTF8.GetString(data) : null;
+        internal byte[] m_data;
+
+        public string text => m_data != null ? Encoding.UTF8.GetString(m_data) : null;
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest
     {
+        private readonly string m_url;
+        private readonly string m_method;
         private readonly byte[] m_body;
         private readonly string m_contentType;
-        private readonly Hashtable m_headers = new Hashtable();
+        private long m_code;
+        private bool m_done;
 
         public UnityWebRequest(string url, string method, byte[] body = null, string contentType = null)
         {
-            this.url = url;
-            this.method = method;
+            m_url = url;
+            m_method = method;
             m_body = body;
             m_contentType = contentType;
         }
 
-        public string url { get; set; }
-        public string method { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        public long responseCode { get; private set; }
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public string error { get; private set; }
-        public bool isDone { get; private set; }
-        public bool isNetworkError => isDone && responseCode == 0;
-        public bool isHttpError => responseCode >= 400;
+        public bool isNetworkError => m_done && m_code == 0;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
         public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, "DELETE");
         public static UnityWebRequest Put(string uri, string bodyData) => new UnityWebRequest(uri, "PUT", Encoding.UTF8.GetBytes(bodyData));
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields) => new UnityWebRequest(uri, "POST", Http.Form(formFields), Http.FormType);
 
-        public void SetRequestHeader(string name, string value) => m_headers[name] = value;
-
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public UnityWebRequestAsyncOperation Send()
         {
-            byte[] body;
-            (responseCode, body, error) = Http.Send(method, url, m_body, m_contentType, m_headers);
-            downloadHandler.data = body;
-            isDone = true;
-            return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true, progress = 1 };
+            (m_code, downloadHandler.m_data, error) = Http.Send(m_method, m_url, m_body, m_contentType, null);
+            m_done = true;
+            return new UnityWebRequestAsyncOperation { isDone = true, progress = 1 };
         }
-
-        public UnityWebRequestAsyncOperation Send() => SendWebRequest();
     }
 }
