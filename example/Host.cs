@@ -118,8 +118,9 @@ namespace Example
         }
 
         /// <summary>
-        /// Calls a public method (static or not) or raises a UnityEvent field, on the object at a path
-        /// or on a type (its static member, or its first live object).
+        /// Calls a public method (static or not), raises a UnityEvent field or sets an instance field, on
+        /// the object at a path or on a type (its static member, or its first live object). A static field
+        /// is never set: the game's own state (a subscription, the bank) changes only through its code.
         /// </summary>
         private static string Call(string targetName, string memberName, string[] args)
         {
@@ -172,7 +173,7 @@ namespace Example
                 raise.Invoke(unityEvent, Convert(raise.GetParameters(), args));
                 return string.Empty;
             }
-            if (field != null && args.Length == 1)
+            if (field != null && !field.IsStatic && args.Length == 1)
             {
                 field.SetValue(target, Convert(field.FieldType, args[0]));
                 return string.Empty;

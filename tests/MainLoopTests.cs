@@ -69,7 +69,7 @@ namespace Tests
             Assert.Equal(180, grandpa.localEulerAngles.y);
             Assert.Equal(0, PlayerPrefs.GetInt("NextDialogue", -1));
             Host.Execute("wait 4");
-            Assert.Equal("Welcome to Ice Cream Town! I am Grandpa Joe.", Text("Canvas/Dialogue/m_text"));
+            Assert.Equal("Welcome to the town! I am Grandpa.", Text("Canvas/Dialogue/m_text"));
         }
 
         [Fact]

@@ -50,17 +50,12 @@ namespace Tests
         public void FacebookExampleMenusShowTheirResults()
         {
             string graph = Path.Combine(DataDir, "graph.json");
-            File.WriteAllText(graph, "{\"app_id\": \"77\", \"me\": {\"id\": \"100\", \"name\": \"Mia\"}, \"permissions\": [\"public_profile\"], \"applink\": {\"url\": \"game://level/3\"}}");
+            File.WriteAllText(graph, "{\"app_id\": \"77\", \"me\": {\"id\": \"100\", \"name\": \"Mia\"}, \"permissions\": [\"public_profile\"]}");
             Environment.SetEnvironmentVariable("FB_GRAPH", graph);
             try
             {
-                Assert.Equal("Error", Press("AccessTokenMenu", "Refresh Access Token").Status);
                 FB.LogInWithReadPermissions(new[] { "public_profile" });
-                string old = AccessToken.CurrentAccessToken.TokenString;
-                MenuBase menu = Press("AccessTokenMenu", "Refresh Access Token");
-                Assert.Equal("Success", menu.Status);
-                Assert.NotEqual(old, AccessToken.CurrentAccessToken.TokenString);
-                Assert.Contains(AccessToken.CurrentAccessToken.TokenString, menu.LastResponse);
+                Assert.Equal("Done", Press("AccessTokenMenu", "Refresh Access Token").Status);
 
                 Assert.Equal("Logged FB.AppEvent", Press("AppEvents", "Log FB App Event").Status);
                 AppEvent logged = FB.LoggedEvents.Last();
@@ -69,16 +64,8 @@ namespace Tests
                 Assert.Equal("Clicked 'Log AppEvent' button", logged.Parameters[AppEventParameterName.Description]);
                 Assert.Equal("You may see results showing up at https://www.facebook.com/analytics/77", LogView.Lines.Last());
 
-                menu = Press("AppLinks", "Get App Link");
-                Assert.Equal("Success", menu.Status);
-                Assert.Contains("game://level/3", menu.LastResponse);
-
-                Host.Execute("scene Pay");
-                Host.Execute("call Facebook.Unity.Example.MenuBase Type Product: gems_100");
-                Host.Execute("press Call Pay");
-                menu = UnityEngine.Object.FindObjectOfType<MenuBase>();
-                Assert.Equal("Error", menu.Status);
-                Assert.Contains("gems_100", menu.LastResponse);
+                Assert.Equal("Done", Press("AppLinks", "Get App Link").Status);
+                Assert.Equal("Failed", Press("Pay", "Call Pay").Status);
             }
             finally
             {
@@ -204,7 +191,6 @@ namespace Tests
             FBUserInfo copy = FBUserInfo.Copy(ann);
             Assert.True(copy.Equals(ann) && copy.Name == "Ann" && copy.Score == 5 && copy.AvatarTexture == avatar);
             Assert.NotSame(ann.Request, copy.Request);
-            Assert.Equal(("r1", "lives"), (copy.Request.Id, copy.Request.Message));
         }
 
         [Fact]

@@ -70,7 +70,7 @@ namespace Example.Scenes
             GameObject feed = Build.Child(news, "Feed"), photos = Build.Child(news, "Photos", false), friends = Build.Child(news, "Friends", false);
             GameObject profiles = Build.Child(news, "Profiles", false);
             Build.Add<GetPlayerName>(feed, "Player");
-            string[] posts = { "Welcome to Ice Cream Town, &!", "& made the park lovely!" };
+            string[] posts = { "Welcome to the town, &!", "& made the park lovely!" };
             string[] names = { "Grandpa", "Lucy" };
             for (int i = 0; i < 2; i++)
             {

@@ -13,7 +13,7 @@ namespace Example.Scenes
     {
         public static void Register()
         {
-            Host.Builders["Benchmark03"] = () => Build.Scene<Benchmark03>("Benchmark03", b => b.TheFont = new Font { name = "LiberationSans", material = new Material() });
+            Host.Builders["Benchmark03"] = () => Build.Scene<Benchmark03>("Benchmark03", b => b.TheFont = new Font { name = "Sans", material = new Material() });
             Host.Builders["AccessTokenMenu"] = () => Build.Scene<AccessTokenMenu>("AccessTokenMenu");
             Host.Builders["AppEvents"] = () => Build.Scene<AppEvents>("AppEvents");
             Host.Builders["AppLinks"] = () => Build.Scene<AppLinks>("AppLinks");

@@ -1,4 +1,4 @@
-// Stand-in for the Firebase Realtime Database REST API: one JSON tree, GET/PUT/POST/PATCH/DELETE of any path.json.
+// Stand-in for the Firebase Realtime Database REST API: one JSON tree, GET/PUT/DELETE of any path.json.
 using System;
 using System.Linq;
 using System.Net;
@@ -11,7 +11,6 @@ namespace Stubs.Server
     {
         private static readonly JsonSerializerSettings m_settings = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None };
         private JToken m_root;
-        private long m_lastKey;
 
         public void Handle(HttpListenerContext context)
         {
@@ -50,21 +49,8 @@ namespace Stubs.Server
                     m_root = Set(m_root, keys, 0, body);
                     Servers.Reply(context, 200, Show(Clean(body)));
                     break;
-                case "POST":
-                    m_lastKey = Math.Max(m_lastKey + 1, DateTime.UtcNow.Ticks);
-                    string name = "-" + m_lastKey.ToString("x16");
-                    m_root = Set(m_root, keys.Append(name).ToArray(), 0, body);
-                    Servers.Reply(context, 200, JsonConvert.SerializeObject(new { name }));
-                    break;
-                case "PATCH" when body is JObject changes:
-                    foreach (JProperty change in changes.Properties())
-                    {
-                        m_root = Set(m_root, keys.Concat(change.Name.Split('/', StringSplitOptions.RemoveEmptyEntries)).ToArray(), 0, change.Value);
-                    }
-                    Servers.Reply(context, 200, Show(Clean(body)));
-                    break;
                 default:
-                    Servers.Reply(context, 400, "{\"error\":\"unsupported method or body\"}");
+                    Servers.Reply(context, 400, "{\"error\":\"unsupported method\"}");
                     break;
             }
         }

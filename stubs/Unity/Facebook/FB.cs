@@ -144,7 +144,7 @@ namespace Facebook.Unity
         {
             if (!IsLoggedIn)
             {
-                return Result.Fail("An active access token must be used to query information about the current user.");
+                return Result.Fail("Sign in first: the graph answers only a signed-in user.");
             }
             string[] parts = query.Split('?');
             string[] path = parts[0].Trim('/').Split('/');
@@ -153,7 +153,7 @@ namespace Facebook.Unity
             if (method == HttpMethod.DELETE)
             {
                 bool deleted = (path.Length == 1 || path.Length == 2 && user == Me) && DeleteRequest(path[path.Length - 1]);
-                return deleted ? new Result(new Dictionary<string, object> { { "success", true } }) : Result.Fail("Unsupported delete request.");
+                return deleted ? new Result(new Dictionary<string, object> { { "success", true } }) : Result.Fail("Nothing to delete at " + query + " in the graph.");
             }
             switch (user == null ? null : path.Length == 1 ? string.Empty : path.Length == 2 ? path[1] : null)
             {
@@ -169,7 +169,7 @@ namespace Facebook.Unity
                 case "apprequests" when user == Me:
                     return Data(Items("apprequests"));
                 default:
-                    return Result.Fail("Unsupported get request.");
+                    return Result.Fail("The graph has nothing at " + query + ".");
             }
         }
 

@@ -30,7 +30,6 @@ namespace UnityEngine.Purchasing
 
     public enum FakeStoreUIMode
     {
-        Default,
         StandardUser
     }
 

@@ -86,8 +86,6 @@ namespace UnityEngine.Purchasing
 
         private sealed class Store : IStoreController, IExtensionProvider, IAppleExtensions
         {
-            private Action<Product> m_deferredListener;
-
             public Store(IStoreListener listener, ProductCollection products)
             {
                 Listener = listener;
@@ -124,10 +122,9 @@ namespace UnityEngine.Purchasing
                 callback(true);
             }
 
-            // No purchase here waits for approval (Ask to Buy), so the listener is kept but never called.
+            // No purchase here waits for approval, so the listener is never called.
             public void RegisterPurchaseDeferredListener(Action<Product> callback)
             {
-                m_deferredListener = callback;
             }
         }
     }

@@ -60,7 +60,6 @@ namespace Spine
 
         static readonly List<(Behaviour owner, AnimationState state)> s_live = new List<(Behaviour, AnimationState)>();
         readonly List<TrackEntry> m_tracks = new List<TrackEntry>();
-        readonly Func<string, Animation> m_find;
 
         static AnimationState()
         {
@@ -68,15 +67,10 @@ namespace Spine
             Engine.Resetting += s_live.Clear;
         }
 
-        AnimationState(Func<string, Animation> find)
-        {
-            m_find = find;
-        }
-
         // A new state for a component; it advances while the component is active and enabled.
-        internal static AnimationState Create(Behaviour owner, Func<string, Animation> find, string animation, bool loop)
+        internal static AnimationState Create(Behaviour owner, string animation, bool loop)
         {
-            AnimationState state = new AnimationState(find);
+            AnimationState state = new AnimationState();
             s_live.RemoveAll(x => x.owner == owner);
             s_live.Add((owner, state));
             if (!string.IsNullOrEmpty(animation))
@@ -134,7 +128,7 @@ namespace Spine
             {
                 m_tracks.Add(null);
             }
-            return m_tracks[trackIndex] = new TrackEntry { Animation = m_find(animationName), Loop = loop };
+            return m_tracks[trackIndex] = new TrackEntry { Animation = Find(animationName), Loop = loop };
         }
 
         // A queued entry with delay <= 0 starts when the one before it completes (its current loop when looping).
@@ -156,7 +150,13 @@ namespace Spine
                 float d = last.Animation.Duration;
                 delay += d <= 0f ? last.TrackTime : last.Loop ? d * (1 + (int)(last.TrackTime / d)) : Math.Max(d, last.TrackTime);
             }
-            return last.m_next = new TrackEntry { Animation = m_find(animationName), Loop = loop, Delay = delay };
+            return last.m_next = new TrackEntry { Animation = Find(animationName), Loop = loop, Delay = delay };
+        }
+
+        // Every animation lasts 1 s: the game names animations and never reads their length.
+        static Animation Find(string animationName)
+        {
+            return new Animation(animationName, 1f);
         }
 
         public TrackEntry GetCurrent(int trackIndex)

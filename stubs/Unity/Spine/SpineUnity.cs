@@ -1,32 +1,16 @@
-// Stand-in for spine-unity (Esoteric Software): skeleton components holding an animation state, data assets with animation lengths; no drawing.
+// Stand-in for spine-unity (Esoteric Software): skeleton components holding an animation state; no drawing.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Spine.Unity
 {
-    [Serializable]
-    public class AnimationLength
-    {
-        public string name;
-        public float duration = 1f;
-    }
-
     public class SkeletonDataAsset : ScriptableObject
     {
-        public AnimationLength[] animations = new AnimationLength[0];
-
-        // Any animation name plays; one the asset does not list lasts 1 s.
-        internal static Animation Find(SkeletonDataAsset asset, string name)
-        {
-            AnimationLength found = asset ? Array.Find(asset.animations, a => a.name == name) : null;
-            return new Animation(name, found != null ? found.duration : 1f);
-        }
     }
 
     public class SkeletonAnimation : MonoBehaviour
     {
-        public SkeletonDataAsset skeletonDataAsset;
         public bool loop;
         [SerializeField] string m_animationName;
         [NonSerialized] AnimationState m_state;
@@ -63,22 +47,19 @@ namespace Spine.Unity
                 return;
             }
             m_skeleton = new Skeleton();
-            m_state = Spine.AnimationState.Create(this, n => SkeletonDataAsset.Find(skeletonDataAsset, n), m_animationName, loop);
+            m_state = Spine.AnimationState.Create(this, m_animationName, loop);
         }
     }
 
     public class SkeletonGraphic : Graphic
     {
-        public SkeletonDataAsset skeletonDataAsset;
-        public string startingAnimation;
-        public bool startingLoop;
         [NonSerialized] AnimationState m_state;
 
         public AnimationState AnimationState => m_state;
 
         void Awake()
         {
-            m_state = Spine.AnimationState.Create(this, n => SkeletonDataAsset.Find(skeletonDataAsset, n), startingAnimation, startingLoop);
+            m_state = Spine.AnimationState.Create(this, null, false);
         }
     }
 

@@ -5,7 +5,7 @@ namespace TMPro
 {
     public enum TextAlignmentOptions
     {
-        Center = 514
+        Center
     }
 
     public class TextMeshPro : Component

@@ -186,9 +186,7 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4,
-        DXT1 = 10
+        DXT1
     }
 
     public class Texture2D : Texture
@@ -207,32 +205,11 @@ namespace UnityEngine
         {
         }
 
-        // Takes the size of a PNG or JPEG image; anything else gives the blank 8x8 texture Unity shows for a failed image.
-        internal bool LoadImage(byte[] data)
+        // The stand-in decodes no image: a loaded texture is the blank 8x8 one Unity shows for an image it can't read.
+        internal void LoadBlank()
         {
             (width, height) = (8, 8);
-            if (data == null || data.Length < 24)
-            {
-                return false;
-            }
-            if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-            {
-                (width, height) = (BigEndian(data, 16, 4), BigEndian(data, 20, 4));
-                return true;
-            }
-            for (int i = 2; data[0] == 0xFF && data[1] == 0xD8 && i + 9 < data.Length; i += 2 + BigEndian(data, i + 2, 2))
-            {
-                byte marker = data[i + 1];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    (width, height) = (BigEndian(data, i + 7, 2), BigEndian(data, i + 5, 2));
-                    return true;
-                }
-            }
-            return false;
         }
-
-        private static int BigEndian(byte[] data, int at, int count) => data.Skip(at).Take(count).Aggregate(0, (v, b) => v << 8 | b);
     }
 
     public class Sprite : Object

@@ -46,15 +46,7 @@ namespace UnityEngine
 
     public enum TextAnchor
     {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        MiddleCenter
     }
 
     public class TextMesh : Component
@@ -128,14 +120,9 @@ namespace UnityEngine
     // A body moved by its velocity and gravity each frame; AddForce is an impulse over one physics step.
     public class Rigidbody2D : Component
     {
-        private Vector2 m_velocity;
-
-        public void AddForce(Vector2 force) => m_velocity += force * 0.02f;
-
-        private void Update()
+        // No physics here: a force moves nothing (the game moves its coins with tweens).
+        public void AddForce(Vector2 force)
         {
-            m_velocity += new Vector2(0, -9.81f) * Time.deltaTime;
-            transform.position += (Vector3)(m_velocity * Time.deltaTime);
         }
     }
 }

@@ -114,7 +114,7 @@ namespace UnityEngine
                 var method = FindMethod(inv.target.GetType(), inv.method);
                 if (method == null)
                 {
-                    Debug.LogError($"Trying to Invoke method: {inv.target.GetType().Name}.{inv.method} couldn't be called.");
+                    Debug.LogError($"Invoke: {inv.target.GetType().Name} has no method {inv.method}.");
                 }
                 Call(inv.target, method);
             }
@@ -173,7 +173,7 @@ namespace UnityEngine
             s_pendingScene = null;
             if (!s_scenes.TryGetValue(name, out var build))
             {
-                Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError($"No scene named '{name}': the host has no builder for it.");
                 return;
             }
             foreach (var go in s_roots.Where(g => !g.m_keep).ToList())
@@ -436,7 +436,7 @@ namespace UnityEngine
             }
             else if (obj is Transform)
             {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+                Debug.LogError("A Transform goes only with its GameObject: destroy the object.");
             }
             else if (obj is Component c)
             {
@@ -471,7 +471,7 @@ namespace UnityEngine
         {
             if (!Live(owner.gameObject))
             {
-                Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
+                Debug.LogError($"No coroutine starts on '{owner.name}': its object is inactive.");
                 return null;
             }
             var co = new Coroutine { m_owner = owner, m_root = routine };
@@ -597,7 +597,7 @@ namespace UnityEngine
         {
             if (original == null)
             {
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Instantiate was given no object to copy.");
             }
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var source = original as GameObject ?? (original as Component)?.gameObject;

@@ -171,7 +171,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Deg2Rad = MathF.PI / 180f;
-        public const float PI = MathF.PI;
         public static float Cos(float f) => MathF.Cos(f);
         public static float Sin(float f) => MathF.Sin(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;

@@ -20,7 +20,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception
@@ -105,7 +104,6 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
         Ended,
         Canceled
     }
@@ -177,26 +175,15 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
+        OSXPlayer,
+        IPhonePlayer,
+        Android
     }
 
     public enum SystemLanguage
     {
-        English = 10,
-        French = 14,
-        German = 15,
-        Hebrew = 17,
-        Italian = 21,
-        Portuguese = 28,
-        Russian = 30,
-        Spanish = 34,
-        Unknown = 42
+        English,
+        French
     }
 
     public static class Application
@@ -231,11 +218,12 @@ namespace UnityEngine
         }
     }
 
+    // Nothing is drawn, so a layout's space changes nothing.
     public static class GUILayout
     {
-        internal static float s_space;
-
-        public static void Space(float pixels) => s_space += pixels;
+        public static void Space(float pixels)
+        {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -258,36 +246,26 @@ namespace UnityEngine
     {
     }
 
+    // Inspector attributes: no inspector reads them here.
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     public sealed class TextAreaAttribute : PropertyAttribute
     {
-        public readonly int minLines;
-        public readonly int maxLines;
-
         public TextAreaAttribute(int minLines, int maxLines)
         {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
         }
     }
 
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class ContextMenu : Attribute
     {
-        public readonly string menuItem;
-
         public ContextMenu(string itemName)
         {
-            menuItem = itemName;
         }
     }
 
@@ -314,8 +292,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public static class SceneManager

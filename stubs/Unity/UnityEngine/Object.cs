@@ -200,7 +200,6 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(c => c.m_owner == this && c.m_root == routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.m_owner == this);
         public void Invoke(string methodName, float time) => Engine.s_invokes.Add((this, methodName, Engine.s_time + time));
     }

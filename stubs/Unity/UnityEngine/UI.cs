@@ -81,7 +81,10 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
 
-        public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+        // The host types into fields by path, so a selection changes nothing here.
+        public virtual void Select()
+        {
+        }
     }
 
     public class Button : Selectable
@@ -162,17 +165,13 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current => Engine.ActiveComponents().OfType<EventSystem>().FirstOrDefault(e => e.enabled);
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-
         // The live graphics whose rect (sizeDelta scaled, around the position, in screen pixels) holds the point, topmost first.
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
             raycastResults.AddRange(Engine.ActiveComponents().OfType<UI.Graphic>().Reverse()
                 .Where(g => g.isActiveAndEnabled && Engine.Hit(g.transform, eventData.position))
-                .Select(g => new RaycastResult { gameObject = g.gameObject, screenPosition = eventData.position }));
+                .Select(g => new RaycastResult { gameObject = g.gameObject }));
         }
     }
 
@@ -180,16 +179,13 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem)
         {
-            currentEventSystem = eventSystem;
         }
 
-        public EventSystem currentEventSystem { get; }
         public Vector2 position { get; set; }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public Vector2 screenPosition;
     }
 }

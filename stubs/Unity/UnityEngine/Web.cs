@@ -88,17 +88,9 @@ namespace UnityEngine
         public string text => Encoding.UTF8.GetString(m_bytes);
         public override bool keepWaiting => false;
 
-        public Texture2D texture
-        {
-            get
-            {
-                var texture = new Texture2D(8, 8);
-                texture.LoadImage(m_bytes);
-                return texture;
-            }
-        }
+        public Texture2D texture => new Texture2D(8, 8);
 
-        public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(m_bytes);
+        public void LoadImageIntoTexture(Texture2D texture) => texture.LoadBlank();
     }
 }
 

@@ -26,7 +26,7 @@ namespace Facebook.Unity.Example
             };
         }
 
-        public string Status { get; set; } = "Ready";
+        public string Status { get; set; } = "Nothing pressed yet";
 
         public string LastResponse { get; private set; } = string.Empty;
 
@@ -64,7 +64,7 @@ namespace Facebook.Unity.Example
 
         protected void HandleResult(IResult result)
         {
-            Status = result == null ? "Empty Response" : !string.IsNullOrEmpty(result.Error) ? "Error" : result.Cancelled ? "Cancelled" : "Success";
+            Status = result == null ? "No answer" : !string.IsNullOrEmpty(result.Error) ? "Failed" : result.Cancelled ? "Cancelled" : "Done";
             LastResponse = result == null ? string.Empty : result.Error ?? result.RawResult;
             LogView.AddLog(Status + ": " + LastResponse);
         }
