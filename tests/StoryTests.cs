@@ -235,9 +235,9 @@ namespace Tests
             const string news = "Canvas/TaskWindow/Window/NewsFeed/";
             Run("call TaskWindow OpenWindow", "wait 1", "call Canvas/TaskWindow/Window/NewsfeedTab TaskWindowMainButtonClick");
             Assert.Equal("Mia", Text(news + "Feed/Player/m_playerText"));
-            Assert.Equal("Welcome to Ice Cream Town, Mia!", Text(news + "Feed/Post1/m_textField"));
-            Assert.Equal("Grandpa Joe", Text(news + "Feed/Post1/m_nameField"));
-            Assert.False(Shown(news + "Feed/Post2/Post"));
+            Assert.Equal("Welcome to Ice Cream Town, Mia!", Text(news + "Feed/Post1/Post/m_textField"));
+            Assert.Equal("Grandpa Joe", Text(news + "Feed/Post1/Post/m_nameField"));
+            Assert.Empty(Find(news + "Feed/Post2").GetComponentsInChildren<Graphic>());
 
             Run("call " + news + "PhotosTab TaskWindowNewsFeedButtonClick");
             Assert.True(Shown(news + "Photos/Photo2/Photo"));

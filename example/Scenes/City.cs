@@ -56,6 +56,11 @@ namespace Example.Scenes
 
         private static void Make()
         {
+            // Started on its own (not from the splash), the city screen brings the kept scene manager and save.
+            if (GameSceneManager.Instance == null)
+            {
+                Splash.Kept();
+            }
             MakeBank();
 
             GameObject root = Build.Root("City");
@@ -122,7 +127,9 @@ namespace Example.Scenes
         {
             GameObject audio = Build.Child(root, "Audio");
             audio.AddComponent<AudioManager>();
-            audio.AddComponent<SoundManager>();
+            AudioSource music = Build.Add<AudioSource>(audio, "Music");
+            music.gameObject.tag = "BackgroundMusic";
+            Build.Set(audio.AddComponent<SoundManager>(), ("m_backgroundMusic", music));
             Build.Localization(root);
         }
 

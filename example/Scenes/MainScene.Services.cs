@@ -26,6 +26,7 @@ namespace Example.Scenes
             Build.Set(sound, ("m_audioSource", Build.Add<AudioSource>(sound.gameObject, "Effects")));
             AudioSource music = Build.Add<AudioSource>(sound.gameObject, "Music");
             music.loop = true;
+            music.gameObject.tag = "BackgroundMusic";
             Build.Set(sound,
                 ("m_backgroundMusic", music),
                 ("_buttonClickSound", Clip("Click")),

@@ -77,8 +77,9 @@ namespace Example.Scenes
                 FeedEntries entry = Build.Add<FeedEntries>(feed, "Post" + (i + 1));
                 entry.m_saveData = SaveData.FeedUnlocked;
                 entry.m_amountToUnlock = i + 1;
-                Build.Child(entry.gameObject, "Post");
-                Build.Set(entry, ("m_rectTransform", entry.transform), ("m_avatar", Resources.Load<CharacterAvatar>("Characters/" + names[i])), ("m_text", posts[i]));
+                GameObject post = Build.Child(entry.gameObject, "Post");
+                Build.Set(entry, ("m_rectTransform", entry.transform), ("m_avatar", Resources.Load<CharacterAvatar>("Characters/" + names[i])), ("m_text", posts[i]),
+                    ("m_image", Build.Add<Image>(post, "m_image")), ("m_nameField", Build.Label(post, "m_nameField")), ("m_textField", Build.Label(post, "m_textField")));
                 UBSD_Photos photo = Build.Add<UBSD_Photos>(photos, "Photo" + (i + 1));
                 photo.m_saveData = SaveData.PhotosUnlocked;
                 photo.m_amountToUnlock = i + 1;
