@@ -318,6 +318,8 @@ namespace Example
                     return "bolt " + bolt.StartPosition + " to " + bolt.EndPosition;
                 case Component _:
                     return string.Empty;
+                case System.Collections.IEnumerable items when !(value is string):
+                    return string.Join(", ", items.Cast<object>().Select(item => item is UnityEngine.Object named ? named.name : Describe(item)));
                 default:
                     return System.Convert.ToString(value, CultureInfo.InvariantCulture);
             }

@@ -63,7 +63,7 @@ namespace UnityEngine
             s_values = new Dictionary<string, object>();
             if (File.Exists(FilePath))
             {
-                foreach (var p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
+                foreach (var p in JsonConvert.DeserializeObject<JObject>(File.ReadAllText(FilePath), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }).Properties())
                 {
                     s_values[p.Name] = p.Value.Type == JTokenType.Integer ? p.Value.Value<int>() : (object)p.Value.ToString();
                 }
