@@ -58,7 +58,7 @@ namespace Example
                     Need(words[1]).GetComponent<InputField>().text = string.Join(" ", words.Skip(2));
                     break;
                 case "tap":
-                    Tap(new Vector2(Number(words[1]), Number(words[2])), words.Length > 3 ? (int)Number(words[3]) : 0);
+                    Tap(new Vector2(Number(words[1]), Number(words[2])), words.Length > 3 ? (int)Number(words[3]) : 0, words.Length > 4 ? Number(words[4]) : 0);
                     break;
                 case "press":
                     Facebook.Unity.Example.MenuBase.Press(string.Join(" ", words.Skip(1)));
@@ -216,12 +216,17 @@ namespace Example
             return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>A tap with the finger or a mouse button (0 left, 1 right) at a screen point.</summary>
-        private static void Tap(Vector2 position, int button = 0)
+        /// <summary>A tap with the finger or a mouse button (0 left, 1 right) at a screen point, held that many seconds before the release.</summary>
+        private static void Tap(Vector2 position, int button = 0, float seconds = 0)
         {
             Engine.SetMouse(position, true, button);
             Engine.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
             Engine.Step();
+            for (int i = (int)Math.Ceiling(seconds / Engine.FrameStep - 1e-3); i > 0; i--)
+            {
+                Engine.SetTouches(new Touch { position = position, phase = TouchPhase.Stationary });
+                Engine.Step();
+            }
             Engine.SetMouse(position, false, button);
             Engine.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
         }

@@ -279,6 +279,8 @@ namespace Tests
             Host.Execute("drag 540 960 4000 0");
             Host.Execute("wait 0.1");
             Assert.Equal(-30 + 12 * 1080f / 1920f, camera.transform.position.x, 3);
+            Host.Execute("drag 540 960 0 100");
+            Assert.Equal(-3f, camera.transform.position.z, 2);
         }
     }
 }

@@ -104,8 +104,9 @@ namespace Tests
             Engine.Reset();
             Enter(("NextDialogue", -1));
             Assert.Equal("Marble table", Engine.Find("Town/Task1/Table").GetComponent<SpriteRenderer>().sprite.name);
-            Run("call Town/Task1/Table PressingItem", "wait 2.5");
+            Run("tap 540 960 0 2.5");
             Assert.True(GameManager.instance.m_inEditMode);
+            Assert.True(Shown("Canvas/Decoration/BottomPanel/Variant1/Bubble/Owned"));
             Run("call Canvas/Decoration/BottomPanel/Variant2 ButtonPress", "call DecorationManager ApplyButton", "wait 2");
             Assert.Equal(300, Saved(SaveData.CoinsAmount));
             Assert.Equal("1,2", PlayerPrefs.GetString("UnlockedItemVariantTask 1"));

@@ -39,6 +39,7 @@ namespace Example.Scenes
             GameObject rig = Build.Root("Main Camera");
             rig.tag = "MainCamera";
             rig.transform.position = new Vector3(0, 30, 0);
+            rig.transform.localEulerAngles = new Vector3(90, 0, 0);
             CameraTouchManager cameraTouch = rig.AddComponent<CameraTouchManager>();
             cameraTouch._camera = rig.AddComponent<Camera>();
             cameraTouch._camera.orthographicSize = 8;

@@ -19,13 +19,11 @@ namespace UnityEngine
             }
         }
 
-        // An orthographic camera looking down z at a fixed 1080x1920 screen.
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            Vector3 c = transform.position;
-            return new Vector3(c.x + (position.x / Screen.width * 2 - 1) * orthographicSize * aspect,
-                c.y + (position.y / Screen.height * 2 - 1) * orthographicSize, c.z + position.z);
-        }
+        // An orthographic camera looking along its transform's forward at a fixed 1080x1920 screen: the screen spans
+        // orthographicSize up and down its local y and aspect times that across its local x; z is the distance ahead.
+        public Vector3 ScreenToWorldPoint(Vector3 position) =>
+            transform.position + transform.ToWorldDirection(new Vector3((position.x / Screen.width * 2 - 1) * orthographicSize * aspect,
+                (position.y / Screen.height * 2 - 1) * orthographicSize, position.z));
     }
 
     public class Renderer : Behaviour

@@ -353,13 +353,14 @@ namespace UnityEngine
         }
 
         // OnMouseDown goes to the topmost live object with the method whose rect (sizeDelta scaled, around its position, in world
-        // units through Camera.main) holds the pointer; OnMouseUp to the same object.
+        // units as Camera.main sees it, facing the camera) holds the pointer; OnMouseUp to the same object.
         private static void SendMouse()
         {
             if (Input.GetMouseButtonDown(0))
             {
-                Vector2 p = Camera.main != null ? (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition) : (Vector2)Input.mousePosition;
-                s_mouseTarget = ActiveComponents().LastOrDefault(c => c.m_on && Msg(c).OnMouseDown != null && Hit(c.transform, p));
+                Camera camera = Camera.main;
+                Vector3 p = camera != null ? camera.ScreenToWorldPoint(Input.mousePosition) : (Vector3)Input.mousePosition;
+                s_mouseTarget = ActiveComponents().LastOrDefault(c => c.m_on && Msg(c).OnMouseDown != null && Hit(c.transform, p, camera?.transform));
                 Call(s_mouseTarget, s_mouseTarget != null ? Msg(s_mouseTarget).OnMouseDown : null);
             }
             if (Input.GetMouseButtonUp(0) && s_mouseTarget != null)
@@ -369,12 +370,18 @@ namespace UnityEngine
             }
         }
 
-        internal static bool Hit(Transform t, Vector2 p)
+        // With a view (a camera's transform) the offset is measured along the view's right and up, so the point meets
+        // whatever lies ahead of it along the view's forward.
+        internal static bool Hit(Transform t, Vector3 p, Transform view = null)
         {
             var size = t is RectTransform rt ? Vector3.Scale(rt.sizeDelta, t.lossyScale) : Vector3.zero;
-            Vector2 c = t.position;
-            return Math.Abs(p.x - c.x) <= Math.Abs(size.x) / 2 && Math.Abs(p.y - c.y) <= Math.Abs(size.y) / 2 && size.x != 0 && size.y != 0;
+            Vector3 d = t.position - p;
+            float dx = view != null ? Along(d, view.ToWorldDirection(Vector3.right)) : d.x;
+            float dy = view != null ? Along(d, view.ToWorldDirection(Vector3.up)) : d.y;
+            return Math.Abs(dx) <= Math.Abs(size.x) / 2 && Math.Abs(dy) <= Math.Abs(size.y) / 2 && size.x != 0 && size.y != 0;
         }
+
+        private static float Along(Vector3 v, Vector3 axis) => v.x * axis.x + v.y * axis.y + v.z * axis.z;
 
         // A field of a woken game component that a scene would fill (GameObject or an engine component type) gets a blank child.
         private static void FillSceneRefs(Component c)

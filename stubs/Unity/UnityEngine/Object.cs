@@ -231,7 +231,7 @@ namespace UnityEngine
         public Transform root => m_parent == null ? this : m_parent.root;
         public int childCount => m_children.Count;
 
-        // World space ignores rotation: a child's position is its parent's position plus its scaled local position.
+        // Positions ignore rotation: a child's position is its parent's position plus its scaled local position.
         public Vector3 position
         {
             get => m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition);
@@ -269,7 +269,19 @@ namespace UnityEngine
             return t;
         }
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += translation;
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
+            position += relativeTo == Space.Self ? ToWorldDirection(translation) : translation;
+
+        // A direction along this transform's axes turned into world axes: by the local Euler angles (about z, then x, then y,
+        // in degrees, as Unity orders them), then by the parents'.
+        internal Vector3 ToWorldDirection(Vector3 v)
+        {
+            Vector3 a = m_localEulerAngles * Mathf.Deg2Rad;
+            v = new Vector3(v.x * MathF.Cos(a.z) - v.y * MathF.Sin(a.z), v.x * MathF.Sin(a.z) + v.y * MathF.Cos(a.z), v.z);
+            v = new Vector3(v.x, v.y * MathF.Cos(a.x) - v.z * MathF.Sin(a.x), v.y * MathF.Sin(a.x) + v.z * MathF.Cos(a.x));
+            v = new Vector3(v.x * MathF.Cos(a.y) + v.z * MathF.Sin(a.y), v.y, v.z * MathF.Cos(a.y) - v.x * MathF.Sin(a.y));
+            return m_parent == null ? v : m_parent.ToWorldDirection(v);
+        }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
