@@ -104,6 +104,7 @@ namespace UnityEngine
     {
         Began,
         Moved,
+        Stationary,
         Ended,
         Canceled
     }
