@@ -173,7 +173,7 @@ public class City : MonoBehaviour
                     BuildingUpgradedEvent(building);
                 }
 
-                StartCoroutine(GameStatus.Save());
+                CityController.GetInstance().StartCoroutine(GameStatus.Save());
             });
             building.Id = i + 1;
             building.SetLevel(savedbuilding.Level);

@@ -175,6 +175,7 @@ public class FirebaseManager : MonoBehaviour
 
     public void DeleteMessage(string facebookID, string messageID)
     {
+        Messages.Remove(messageID);
         StartCoroutine(DeleteMessageIE(facebookID, messageID));
     }
 

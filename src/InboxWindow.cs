@@ -107,12 +107,16 @@ public class InboxWindow : Window
     }
 
     /// <summary>
-    /// Creates one card for every message on each update without clearing the old cards, so a
-    /// second update adds the same messages again. Cards are indexed by count, so list and messages
-    /// stay in the same order.
+    /// Replaces the old cards with one card for every kept message. Cards are indexed by count, so
+    /// list and messages stay in the same order.
     /// </summary>
     private void UpdateMessages()
     {
+        foreach (InboxCard card in m_cardsList)
+        {
+            Destroy(card.gameObject);
+        }
+        m_cardsList.Clear();
         int identifier = m_cardsList.Count;
         foreach (var msg in FirebaseManager.Instance.Messages)
         {

@@ -55,6 +55,11 @@ public class ManageLivesWindow : Window
     private IEnumerator CreateCards(List<Friend> friends)
     {
         m_dummyInt = 0;
+        foreach (FacebookProfileCard card in m_cardsList)
+        {
+            Destroy(card.gameObject);
+        }
+        m_cardsList.Clear();
         m_cardParent.anchoredPosition = Vector2.zero;
         foreach (Friend item in friends)
         {

@@ -31,6 +31,7 @@ public class SettingsDialogue : MonoBehaviour
     {
             // Clearing the ID triggers the refresh listener that shows the connect button again.
             GameStatus.FB_ID = null;
+            FB.LogOut();
     }
 
     void Connect()

@@ -111,8 +111,8 @@ public class TaskItem : MonoBehaviour
                 TutorialManager.instance.SetTutorial(2);
             }
 
-            // Cones are spent and saved before the animation plays, so leaving mid-animation keeps
-            // the payment.
+            // Cones are spent in the cache only; the Save order of the task's sequence, or the
+            // applied decoration, writes them.
             SaveManager.instance.SetInt(SaveData.NextDialogue, -1);
             SaveManager.instance.SetIntAdd(SaveData.ConesAmount, -m_task.m_conesNeeded);
             SaveManager.instance.SetIntAdd(SaveData.AmountCompletedTasks, 1);

@@ -85,7 +85,7 @@ public class TaskWindow : Window
         SoundManager.instance.PlaySound(m_audioIN, false);
         HUDManager.instance.HideBottomHUD();
 
-        if (TutorialManager.instance.m_isTutorial)
+        if (TutorialManager.instance.m_isTutorial && !TutorialManager.instance.m_newsFeedCollider.activeSelf)
         {
             TutorialManager.instance.SetTutorial((int) TutorialWindow.Task);
         }

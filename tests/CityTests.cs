@@ -87,6 +87,7 @@ namespace Tests
         public void UpgradesSpendGoldUntilTheCityIsDoneAndTheNextUnlocks()
         {
             CityController city = Open(2000);
+            Run(GameStatus.Instance().InitToken());
             UpgradeIndicator indicator = Get<UpgradeIndicator>("City/Cities/UpgradeIndicator(Clone)");
 
             Host.Execute("click " + Bay + "Cafe");
@@ -110,6 +111,8 @@ namespace Tests
             Assert.False(GameStatus.Cities[1].Locked);
             Assert.Equal(1, city.CityIndex);
             Assert.Equal("Green Hills", Get<UnlockDialogue>("City/UI/Unlock").CityName.text);
+            Run(GameStatus.Instance().ServerLoad());
+            Assert.Equal((3, false), (GameStatus.Cities[0].Buildings[2].Level, GameStatus.Cities[1].Locked));
 
             string file = Path.Combine(DataDir, "city.xml");
             city.GetCityInstances()[0].Export(file);
@@ -260,6 +263,8 @@ namespace Tests
             Host.Execute("click City/UI/Settings/Disconnect");
             Assert.Null(GameStatus.FB_ID);
             Assert.True(Engine.Find("City/UI/Settings/Connect").activeSelf);
+            Host.Execute("click City/UI/Settings/Connect");
+            Assert.Equal("100", GameStatus.FB_ID);
 
             SettingsDialogueNew compact = Get<SettingsDialogueNew>("City/UI/SettingsNew");
             compact.ChangeSound();

@@ -96,9 +96,8 @@ namespace Tests
                 Assert.Contains("{\"Message\":\"" + FirebaseManager.ASK_LIFE_MESSAGE + "\",\"FromID\":\"10001\",\"FromName\":\"Mia Baker\"}", Database("GET", "Messages/" + friend));
             }
 
-            AskForLivesWindow.instance.SetCards(FacebookManager.Instance.Friends);
-            Host.Execute("wait 0.2");
-            Assert.Equal(new[] { "Leo Frost", "Ana Berry", "Leo Frost", "Ana Berry" }, Names(AskForLivesWindow.instance));
+            Login();
+            Assert.Equal(new[] { "Leo Frost", "Ana Berry" }, Names(AskForLivesWindow.instance));
             GameObject noFriends = Engine.Find("Canvas/AskForLivesWindow/Window/NoFriends");
             Assert.False(noFriends.activeSelf);
             AskForLivesWindow.instance.SetCards(new List<Friend>());
@@ -135,11 +134,17 @@ namespace Tests
             Assert.Equal("null", Database("GET", "Messages/10001"));
             Assert.Contains("\"FromID\":\"10001\"", Database("GET", "Messages/10003"));
 
-            // The next look at the database, a minute later, adds the cards again with the new message last.
+            // The next look at the database, a minute later, shows only the new message; once it is
+            // answered, the letter opens again.
             Database("PUT", "Messages/10001/later", "{\"Message\":\"Here is life for you.\",\"FromID\":\"10003\",\"FromName\":\"Ana Berry\"}");
             Host.Execute("wait 61");
             cards = InboxWindow.instance.GetComponentsInChildren<InboxCard>(true);
-            Assert.Equal("Ana Berry sent you a life.", cards.Last().transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(new[] { "Ana Berry sent you a life." }, cards.Select(c => c.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text));
+            cards[0].ButtonClick();
+            InboxWindow.instance.OpenInbox();
+            Host.Execute("wait 0.5");
+            Assert.Equal(lives + 2, PlayerPrefs.GetInt("LivesAmount"));
+            Assert.Equal(1f, InboxWindow.instance.m_letterImage.color.a);
         }
 
         [Fact]

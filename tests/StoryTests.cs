@@ -72,6 +72,10 @@ namespace Tests
             Run("wait 5");
             Assert.Equal(3, Saved(SaveData.NextDialogue));
             Assert.Equal("What a shiny sign, Mia!", Text("Canvas/Dialogue/m_text"));
+
+            Engine.Reset();
+            Enter();
+            Assert.Equal(2, Saved(SaveData.ConesAmount));
         }
 
         [Fact]
@@ -152,6 +156,16 @@ namespace Tests
             Enter(("NextDialogue", dialogue));
             Run("wait 3", "call DialogueManager Skip", "wait 4");
             Assert.True(Shown(shown));
+        }
+
+        [Fact]
+        public void TheNewsFeedStepEndsOnTheFeedTabWithNothingLeftShown()
+        {
+            Enter(("NextDialogue", 7));
+            Run("wait 3", "call DialogueManager Skip", "wait 4", "call TaskWindow OpenWindow", "wait 3",
+                "call Canvas/TaskWindow/Window/NewsfeedTab TaskWindowMainButtonClick", "wait 3");
+            Assert.Equal(new[] { "Tutorial" }, Engine.Find("Canvas/Tutorial").GetComponentsInChildren<Transform>().Select(t => t.name));
+            Assert.False(Shown("Canvas/Dialogue/m_screenTouch"));
         }
 
         [Fact]
