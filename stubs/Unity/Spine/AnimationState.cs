@@ -128,7 +128,7 @@ namespace Spine
             {
                 m_tracks.Add(null);
             }
-            return m_tracks[trackIndex] = new TrackEntry { Animation = Find(animationName), Loop = loop };
+            return m_tracks[trackIndex] = new TrackEntry { Animation = new Animation(animationName, 1f), Loop = loop };
         }
 
         // A queued entry with delay <= 0 starts when the one before it completes (its current loop when looping).
@@ -150,13 +150,7 @@ namespace Spine
                 float d = last.Animation.Duration;
                 delay += d <= 0f ? last.TrackTime : last.Loop ? d * (1 + (int)(last.TrackTime / d)) : Math.Max(d, last.TrackTime);
             }
-            return last.m_next = new TrackEntry { Animation = Find(animationName), Loop = loop, Delay = delay };
-        }
-
-        // Every animation lasts 1 s: the game names animations and never reads their length.
-        static Animation Find(string animationName)
-        {
-            return new Animation(animationName, 1f);
+            return last.m_next = new TrackEntry { Animation = new Animation(animationName, 1f), Loop = loop, Delay = delay };
         }
 
         public TrackEntry GetCurrent(int trackIndex)

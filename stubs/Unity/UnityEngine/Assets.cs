@@ -221,9 +221,10 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
-
-        public void SetFloat(string name, float value) => m_floats[name] = value;
+        // Nothing is drawn, so a shader value changes nothing the game reads.
+        public void SetFloat(string name, float value)
+        {
+        }
     }
 
     public class Font : Object

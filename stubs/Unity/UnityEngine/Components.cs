@@ -90,11 +90,12 @@ namespace UnityEngine
         public static bool pause { get; set; }
     }
 
+    // Nothing is animated here: a trigger changes nothing the game reads.
     public class Animator : Behaviour
     {
-        private readonly HashSet<string> m_triggers = new HashSet<string>();
-
-        public void SetTrigger(string name) => m_triggers.Add(name);
+        public void SetTrigger(string name)
+        {
+        }
     }
 
     // Clips are not played frame by frame: Play records the clip that plays now.
