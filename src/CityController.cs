@@ -371,6 +371,7 @@ public class CityController : MonoBehaviour
             City city = _instances[i].GetComponent<City>();
             city.BindDialogue(Dialogue);
             city.Init(i);
+            _instances[i].gameObject.SetActive(false);
             // The first city is always unlocked, both on the instance and in saved status.
             if (i == 0)
             {

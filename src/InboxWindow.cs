@@ -117,7 +117,7 @@ public class InboxWindow : Window
             Destroy(card.gameObject);
         }
         m_cardsList.Clear();
-        int identifier = m_cardsList.Count;
+        int identifier = 0;
         foreach (var msg in FirebaseManager.Instance.Messages)
         {
             var newCard = Instantiate(m_cardPrefab, m_cardParent);

@@ -57,7 +57,7 @@ namespace Tests
             });
 
             Assert.Equal(1, city.CityIndex);
-            Assert.True(city.GetCityInstances()[1].gameObject.activeSelf);
+            Assert.Equal(new[] { false, true, false }, city.GetCityInstances().Select(c => c.gameObject.activeSelf));
             Assert.True(city.PanelButtons[1].ActiveImage.gameObject.activeSelf);
             Assert.Equal(2, city.GetCityInstances()[0].Buildings[0].GetLevel());
             Assert.Equal("250", city.Coins.text);
@@ -71,6 +71,7 @@ namespace Tests
             Assert.Equal(0, city.CityIndex);
             Host.Execute("click City/Prev");
             Assert.Equal(2, city.CityIndex);
+            Assert.Equal(new[] { false, false, true }, city.GetCityInstances().Select(c => c.gameObject.activeSelf));
             Host.Execute("drag 300 900 400 0");
             Assert.Equal(0, city.CityIndex);
             Assert.False(city.Locker.activeSelf);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -156,15 +157,15 @@ namespace Tests
         public void TheLevelWindowShowsTheGoalsByModeAndPlayOpensTheRound()
         {
             Enter(("FirstGame", 1));
-            var goals = new Dictionary<int, string> { [1] = "Collect 10 Vanillas", [3] = "Collect 5 Cherry", [5] = "Collect 6 Sherbet" };
+            var goals = new Dictionary<int, string> { [1] = "Collect 10 Vanillas", [4] = "Collect 15 Vanillas", [3] = "Collect 5 Cherry", [5] = "Collect 6 Sherbet" };
             foreach (KeyValuePair<int, string> goal in goals)
             {
                 SaveManager.instance.SetInt(SaveData.NextLevel, goal.Key);
                 Host.Execute("call PlayLevel OpenWindow");
                 Assert.Equal("Level " + goal.Key, Text("Canvas/PlayLevel/Window/Level"));
                 Assert.Equal(goal.Value, Text("Canvas/PlayLevel/Window/Goal1"));
-                Assert.Equal(goal.Key == 1 ? "Vanilla" : goal.Value.Substring(10), Engine.Find("Canvas/PlayLevel/Window/Goal1Icon").GetComponent<Image>().sprite.name);
-                Assert.False(Engine.Find("Canvas/PlayLevel/Window/Goal2").activeSelf);
+                Assert.Equal(goal.Value.EndsWith("Vanillas") ? "Vanilla" : goal.Value.Substring(10), Engine.Find("Canvas/PlayLevel/Window/Goal1Icon").GetComponent<Image>().sprite.name);
+                Assert.Equal(goal.Key == 4 ? 2 : 1, Engine.Find("Canvas/PlayLevel/Window").GetComponentsInChildren<Image>().Count(i => i.name.EndsWith("Icon")));
             }
             Host.Execute("call PlayLevel Play");
             Host.Execute("wait 0.2");

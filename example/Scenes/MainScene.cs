@@ -76,8 +76,8 @@ namespace Example.Scenes
             PlayLevel level = Popup<PlayLevel>(canvas, "PlayLevel", out GameObject levelPanel);
             Build.Set(level,
                 ("m_levelNumber", Build.Label(levelPanel, "Level")),
-                ("m_objectivesIcons", Enumerable.Range(1, 3).Select(i => Build.Add<Image>(levelPanel, "Goal" + i + "Icon", false)).ToArray()),
-                ("m_objectivesText", Enumerable.Range(1, 3).Select(i => Build.Add<Text>(levelPanel, "Goal" + i, false)).ToArray()));
+                ("m_objectivesIcons", Enumerable.Range(1, 2).Select(i => Build.Add<Image>(levelPanel, "Goal" + i + "Icon", false)).ToArray()),
+                ("m_objectivesText", Enumerable.Range(1, 2).Select(i => Build.Add<Text>(levelPanel, "Goal" + i, false)).ToArray()));
 
             Popup<UpdateGameWindow>(canvas, "UpdateGame", out GameObject updatePanel);
             Build.Label(updatePanel, "Text", "A new update is ready");
