@@ -302,7 +302,7 @@ public class FacebookManager : MonoBehaviour
 
     public void RemoveAppRequest(string id)
     {
-        FB.API("/me/" + id, HttpMethod.DELETE);
+        FB.API("/" + id, HttpMethod.DELETE);
     }
 
     public void SendLife(string friendID)
@@ -321,7 +321,6 @@ public class FacebookManager : MonoBehaviour
         to.Add(friendID);
 #pragma warning disable 0618
         FB.AppRequest(message: REQUEST_LIFE_MESSAGE, actionType: OGActionType.ASKFOR, objectId: string.Empty, to: to, data: string.Empty, title: "Ask for life", callback: RequestLifeCallBack);
-        FB.AppRequest(message: REQUEST_LIFE_MESSAGE, actionType: OGActionType.TURN, objectId: string.Empty, to: to, data: string.Empty, title: string.Empty, callback: null);
 #pragma warning restore 0618
     }
 

@@ -29,6 +29,7 @@ public class FacebookProfileCard : MonoBehaviour
     {
         // Reused cards start deselected.
         m_checkMark.SetActive(false);
+        m_profilePic.sprite = null;
         m_friend = friend;
         m_profileName.text = friend.Name;
     }

@@ -29,6 +29,10 @@ public class FriendsDialogue : MonoBehaviour
                 }
             });
         }
+        else
+        {
+            GameStatus.FB_ID = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
+        }
     }
 
     public void RefreshAction()
@@ -39,13 +43,15 @@ public class FriendsDialogue : MonoBehaviour
         // Invites need a stored ID; the login asks for the user_friends permission.
         if (!string.IsNullOrEmpty(GameStatus.FB_ID))
         {
+            InviteFacebookButton.gameObject.SetActive(true);
             if (!Facebook.Unity.FB.IsLoggedIn)
             {
-                FacebookController.Instance.Login("user_friends", null);
+                FacebookController.Instance.Login("user_friends", result => FacebookController.GetFriends());
             }
-
-            InviteFacebookButton.gameObject.SetActive(true);
-            FacebookController.GetFriends();
+            else
+            {
+                FacebookController.GetFriends();
+            }
         }
     }
 
@@ -75,6 +81,12 @@ public class FriendsDialogue : MonoBehaviour
     {
         int movesTotal = GameStatus.Moves;
         TotalMoves.text = movesTotal.ToString();
+    }
+
+    void OnDestroy()
+    {
+        GameStatus.FB_ID_CHANGED.RemoveListener(RefreshAction);
+        GameStatus.ChangeFriendsCount.RemoveListener(RecalculateFriends);
     }
 
     void Update ()

@@ -18,6 +18,7 @@ public class ManageLivesWindow : Window
 
     protected override void Awake()
     {
+        m_noFriendsText.SetActive(false);
         // Cards are built only when already logged in to Facebook. Otherwise the list stays empty
         // until SetCards is called.
         if (Facebook.Unity.FB.IsLoggedIn)
@@ -26,7 +27,6 @@ public class ManageLivesWindow : Window
         }
         base.Awake();
         m_selectAllCheckmark.SetActive(false);
-        m_noFriendsText.SetActive(false);
     }
 
     public void SelectAll()

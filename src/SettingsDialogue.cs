@@ -46,6 +46,10 @@ public class SettingsDialogue : MonoBehaviour
                                 }
                         });
         }
+        else
+        {
+            GameStatus.FB_ID = AccessToken.CurrentAccessToken.UserId;
+        }
     }
 
     public void ShowDialogue()
@@ -102,6 +106,11 @@ public class SettingsDialogue : MonoBehaviour
             ConnectFacebookButton.gameObject.SetActive(true);
             DisconnectButton.gameObject.SetActive(false);
         }
+    }
+
+    void OnDestroy()
+    {
+        GameStatus.FB_ID_CHANGED.RemoveListener(Refresh);
     }
 
     void Update ()

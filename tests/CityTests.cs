@@ -241,6 +241,16 @@ namespace Tests
             GameStatus.FB_ID = null;
             Run(GameStatus.Instance().Connect(), 3);
             Assert.Equal("100", GameStatus.FB_ID);
+
+            // A dialogue opened before connecting and left behind is not refreshed by a later connect.
+            GameStatus.FB_ID = null;
+            Open(0);
+            Engine.Find("City/UI/Friends").SetActive(true);
+            Host.Execute("wait 0.1");
+            GameObject invite = Find("City/UI/Friends/Invite");
+            Open(0);
+            FacebookController.Authenticate(() => GameStatus.FB_ID = FacebookController.USER_ID);
+            Assert.False(invite.activeSelf);
         });
 
         [Fact]
@@ -258,6 +268,7 @@ namespace Tests
             Open(0);
             Host.Execute("call City/UI/Settings ShowDialogue");
             Assert.False(Get<UnityEngine.UI.Toggle>("City/UI/Settings/Sound").isOn);
+            FacebookController.Instance.Login();
             Host.Execute("click City/UI/Settings/Connect");
             Assert.Equal("100", GameStatus.FB_ID);
             Assert.False(Engine.Find("City/UI/Settings/Connect").activeSelf);
@@ -276,6 +287,13 @@ namespace Tests
             Assert.True(compact.GetComponent<Animation>().IsPlaying("SettingsOpen"));
             compact.PlayAnimation();
             Assert.True(compact.GetComponent<Animation>().IsPlaying("SettingsClose"));
+
+            // The settings left behind keep their buttons when the next visit's settings disconnect.
+            GameObject disconnect = Find("City/UI/Settings/Disconnect");
+            Open(0);
+            Host.Execute("call City/UI/Settings ShowDialogue");
+            Host.Execute("click City/UI/Settings/Disconnect");
+            Assert.True(disconnect.activeSelf);
         });
 
         [Fact]

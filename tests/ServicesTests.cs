@@ -76,8 +76,8 @@ namespace Tests
 
             FacebookManager.Instance.SendLife("10002");
             FacebookManager.Instance.RequestLife("10003");
-            Assert.Equal(new[] { "SEND", "ASKFOR", "TURN" }, FB.SentRequests.Select(r => (string)r["action_type"]));
-            Assert.Equal(new[] { "10002", "10003", "10003" }, FB.SentRequests.Select(r => ((List<string>)r["to"]).Single()));
+            Assert.Equal(new[] { "SEND", "ASKFOR" }, FB.SentRequests.Select(r => (string)r["action_type"]));
+            Assert.Equal(new[] { "10002", "10003" }, FB.SentRequests.Select(r => ((List<string>)r["to"]).Single()));
         }
 
         [Fact]
@@ -103,6 +103,11 @@ namespace Tests
             AskForLivesWindow.instance.SetCards(new List<Friend>());
             Host.Execute("wait 0.2");
             Assert.True(noFriends.activeSelf);
+
+            // Back in the town with no friend playing, the window says so.
+            FacebookManager.Instance.Friends.Clear();
+            Host.Execute("scene MainScene");
+            Assert.True(Engine.Find("Canvas/AskForLivesWindow/Window/NoFriends").activeSelf);
         }
 
         [Fact]

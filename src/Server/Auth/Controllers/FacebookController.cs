@@ -573,6 +573,7 @@ namespace Server.Auth.Controllers
         if (callback != null)
         {
           Debug.Log("IS NOT LOGGED");
+          callback(0);
         }
       }
     }
@@ -602,7 +603,9 @@ namespace Server.Auth.Controllers
         }
 
         Dictionary<string, object> json = Json.Deserialize(response.RawResult) as Dictionary<string, object>;
-        Array objectArr = json["to"] as Array;
+        object to;
+        json.TryGetValue("to", out to);
+        Array objectArr = to as Array;
 
         if (objectArr != null)
         {
@@ -636,11 +639,13 @@ namespace Server.Auth.Controllers
     private int GetToCount(string response)
     {
       Dictionary<string, object> json = Json.Deserialize(response) as Dictionary<string, object>;
-      Array objectArr = json["to"] as Array;
+      object to;
+      json.TryGetValue("to", out to);
+      List<object> objectArr = to as List<object>;
 
       if (objectArr != null)
       {
-        return objectArr.Length;
+        return objectArr.Count;
       }
       else
       {
@@ -769,6 +774,7 @@ namespace Server.Auth.Controllers
       if (getPermissCallback != null)
       {
         getPermissCallback();
+        getPermissCallback = null;
       }
     }
 
