@@ -102,7 +102,7 @@ public class BaseGemBehaviour : MonoBehaviour
             return;
         }
 
-        var name = Animation.state.GetCurrent(0).Animation.Name;
+        var name = Animation.state.GetCurrent(0)?.Animation.Name;
 
         if(flag && name == ACTIVE_ANIMATION_NAME)
         {

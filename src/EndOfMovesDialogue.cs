@@ -52,14 +52,14 @@ public class EndOfMovesDialogue : MonoBehaviour
         GameModel model = FindObjectOfType<GameModel>();
         OrderUi orderUI = FindObjectOfType<OrderUi>();
 
-        // Each pass overwrites collected.text, so only the last order count is shown, e.g. total
-        // 20 with "5" left shows "Collected 15/20".
+        // One line per order, e.g. total 20 with "5" left shows "Collected 15/20".
+        collected.text = string.Empty;
         for (int i = 0; i < model.levels.orderCounts.Length; i++)
         {
             int totalForLevel = model.levels.orderCounts[i];
             // Convert.ToInt32 throws if the order view text is not an integer.
             int collectedForLevel = totalForLevel - (Convert.ToInt32(orderUI.OrderContainerView.views[i].Count.text));
-            collected.text = "Collected " + collectedForLevel + "/" + totalForLevel + "\n";
+            collected.text += "Collected " + collectedForLevel + "/" + totalForLevel + "\n";
         }
 
         freeButton.onClick.AddListener(FreeBoost);
@@ -119,12 +119,14 @@ public class EndOfMovesDialogue : MonoBehaviour
     }
 
     /// <summary>
-    /// CurrentMovesChanged is not removed here, so OnToggle stays subscribed after destroy.
+    /// Every listener is removed here, so none runs on the destroyed panel.
     /// </summary>
     void OnDestroy()
     {
         GameStatus.OutOfMoves.RemoveListener(OnShow);
         GameStatus.MovesRestored.RemoveListener(OnHide);
+        GameStatus.CurrentMovesChanged.RemoveListener(OnToggle);
+        HSM.FinishFallEvent.RemoveListener(DelayedShow);
     }
 
     void OnShow()
@@ -222,9 +224,11 @@ public class EndOfMovesDialogue : MonoBehaviour
     /// </summary>
     public void DelayedShow()
     {
+        // Removes itself so a single queued show runs once.
+        HSM.FinishFallEvent.RemoveListener(DelayedShow);
         if (Container.gameObject.activeSelf)
         {
-            Container.DOLocalMoveX(0, speed);
+            Container.DOLocalMoveX(_positionX, speed);
             return;
         }
 
@@ -237,8 +241,6 @@ public class EndOfMovesDialogue : MonoBehaviour
             Container.DOLocalMoveX(_positionX, speed);
             _showing = false;
         });
-        // Removes itself so a single queued show runs once.
-        HSM.FinishFallEvent.RemoveListener(DelayedShow);
     }
 
     public IEnumerator WaitForIdle()
@@ -263,8 +265,10 @@ public class EndOfMovesDialogue : MonoBehaviour
 
     private void Hide(float speed = 1)
     {
-        // Clears the flag so a later Show can queue again even mid-slide.
+        // Clears the flag so a later Show can queue again even mid-slide, and drops a show still
+        // queued for the fall end.
         _showing = false;
+        HSM.FinishFallEvent.RemoveListener(DelayedShow);
 
         if (!Container.gameObject.activeSelf)
         {

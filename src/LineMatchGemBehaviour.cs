@@ -37,7 +37,7 @@ public class LineMatchGemBehaviour : BaseGemBehaviour
         }
         else
         {
-            string suffix = VerticalSuffix;
+            string suffix = string.Empty;
             if (Tag == Vertical)
                 suffix = VerticalSuffix;
 

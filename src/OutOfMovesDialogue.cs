@@ -102,12 +102,14 @@ public class OutOfMovesDialogue : MonoBehaviour
     }
 
     /// <summary>
-    /// CurrentMovesChanged is not removed here, so OnToggle stays subscribed after destroy.
+    /// Every listener is removed here, so none runs on the destroyed panel.
     /// </summary>
     void OnDestroy()
     {
         GameStatus.OutOfMoves.RemoveListener(OnShow);
         GameStatus.MovesRestored.RemoveListener(OnHide);
+        GameStatus.CurrentMovesChanged.RemoveListener(OnToggle);
+        HSM.FinishFallEvent.RemoveListener(Move);
     }
 
     void OnShow()
@@ -199,10 +201,10 @@ public class OutOfMovesDialogue : MonoBehaviour
             return;
         }
 
-        // If already visible it only slides to X 0, not the stored resting X.
+        // If already visible it slides back to the stored resting X.
         if (Container.gameObject.activeSelf)
         {
-            Container.DOLocalMoveX(0, speed);
+            Container.DOLocalMoveX(_positionX, speed);
             return;
         }
 

@@ -48,7 +48,7 @@ namespace Tests
             Host.Execute("call HSM FinishFallEvent");
             Host.Execute("wait 1.5");
             Assert.True(Find("Canvas/EndOfMoves/Container").activeSelf);
-            Assert.Equal("Collected 0/15\n", Text("Canvas/EndOfMoves/Container/Collected"));
+            Assert.Equal("Collected 0/20\nCollected 0/15\n", Text("Canvas/EndOfMoves/Container/Collected"));
             Assert.StartsWith("+10 moves: ", Text("Canvas/EndOfMoves/Container/Timer"));
             Assert.True(Find("Canvas/EndOfMoves/Container/Free").activeSelf);
 
@@ -61,6 +61,27 @@ namespace Tests
             Host.Execute("call HSM FinishFallEvent");
             Host.Execute("wait 1.5");
             Assert.False(Find("Canvas/OutOfMoves/Container").activeSelf);
+
+            // Moves restored before the fall end: the queued slide-in is dropped.
+            GameStatus.CurrentMoves = 0;
+            GameStatus.CurrentMoves = 10;
+            Host.Execute("call HSM FinishFallEvent");
+            Host.Execute("wait 1.5");
+            Assert.False(Find("Canvas/EndOfMoves/Container").activeSelf);
+
+            // Panels resting at X 300: a show while they are in keeps them there.
+            SceneManager.LoadScene("mvc");
+            Find("Canvas/EndOfMoves/Container").transform.localPosition = new Vector3(300, 0, 0);
+            Find("Canvas/OutOfMoves/Container").transform.localPosition = new Vector3(300, 0, 0);
+            Host.Execute("wait 0.2");
+            for (int i = 0; i < 2; i++)
+            {
+                GameStatus.CurrentMoves = 0;
+                Host.Execute("call HSM FinishFallEvent");
+                Host.Execute("wait 1.5");
+            }
+            Assert.Equal(300, Find("Canvas/EndOfMoves/Container").transform.localPosition.x);
+            Assert.Equal(300, Find("Canvas/OutOfMoves/Container").transform.localPosition.x);
         }
 
         [Fact]
@@ -262,6 +283,10 @@ namespace Tests
             Assert.Equal("active", playing(gem));
             gem.SelectBlock(false);
             Assert.Equal("idle", playing(gem));
+            gem.Animation.state.ClearTracks();
+            gem.SelectBlock(true);
+            Assert.Equal("active", playing(gem));
+            gem.SelectBlock(false);
             gem.Blast();
             Assert.Equal("blast", playing(gem));
             Assert.Equal(200, gem.transform.position.z);
@@ -272,6 +297,11 @@ namespace Tests
             LineMatchGemBehaviour line = Get<LineMatchGemBehaviour>("Game/Board/LineGem");
             Host.Execute("wait 1.1");
             Assert.Equal("idle_vertical", playing(line));
+            line.Tag = "Cross";
+            line.SelectBlock(true);
+            line.SelectBlock(false);
+            Assert.Null(playing(line));
+            line.Tag = LineMatchGemBehaviour.Vertical;
             line.Appear();
             Assert.Equal("appear_vertical", playing(line));
             Host.Execute("wait 1.1");
