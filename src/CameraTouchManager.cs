@@ -127,14 +127,14 @@ public class CameraTouchManager : MonoBehaviour
     {
         float timer = 0;
         float startSensitivity = .006f;
-        float step = .0002f;
+        float step = .006f;
         float currSensitivity = startSensitivity;
 
         while (timer < 1)
         {
             timer += Time.deltaTime;
             transform.Translate(direction * Time.deltaTime * currSensitivity, Space.World);
-            currSensitivity -= step;
+            currSensitivity -= step * Time.deltaTime;
             yield return null;
         }
     } 

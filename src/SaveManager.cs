@@ -108,6 +108,7 @@ public class SaveManager : MonoBehaviour
         SaveInt(SaveData.FriendsUnlocked, -1000);
         SaveInt(SaveData.FriendsArrowTutorial, -1000);
         SaveInt(SaveData.LetterOpened, -1000);
+        SaveInt(SaveData.CurrLetter, -1000);
 
         SaveString(SaveData.AvailableTasks, "null");
         SaveString(SaveData.NextLifeTime, "null");

@@ -33,9 +33,12 @@ namespace Tests
             Assert.Equal(0, second.m_intsData[SaveData.ConesAmount]);
 
             second.SetInt(SaveData.ConesAmount, 3);
+            second.SetInt(SaveData.CurrLetter, 1);
             second.Save();
             Engine.Reset();
-            Assert.Equal(3, Wake().m_intsData[SaveData.ConesAmount]);
+            SaveManager third = Wake();
+            Assert.Equal(3, third.m_intsData[SaveData.ConesAmount]);
+            Assert.Equal(1, third.m_intsData[SaveData.CurrLetter]);
         }
     }
 }

@@ -286,6 +286,12 @@ namespace Tests
             Assert.Equal(-30 + 12 * 1080f / 1920f, camera.transform.position.x, 3);
             Host.Execute("drag 540 960 0 100");
             Assert.Equal(-3f, camera.transform.position.z, 2);
+
+            Time.timeScale = 0.5f; // frames of 1/60 s, as at 60 frames a second
+            Host.Execute("drag 540 960 -100 0");
+            panned = camera.transform.position.x;
+            Host.Execute("wait 2");
+            Assert.True(camera.transform.position.x > panned + 0.2f);
         }
     }
 }
