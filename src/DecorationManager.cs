@@ -213,9 +213,9 @@ public class DecorationManager : MonoBehaviour
         TutorialManager.instance.SetTutorial(4);
         m_collider.SetActive(false);
         
-        m_bottomPanel.DOAnchorPos(Vector2.up * -400, 0.35f);
-        m_checkButton.DOAnchorPos(Vector2.right * 250, 0.25f).SetDelay(0.15f);
-        m_cancelButton.DOAnchorPos(-Vector2.right * 250, 0.25f).SetDelay(0.15f);
+        m_bottomPanel.DOAnchorPos(m_bottomPanelDefaultPos + Vector2.up * -400, 0.35f);
+        m_checkButton.DOAnchorPos(m_checkButtonDefaultPos + Vector2.right * 250, 0.25f).SetDelay(0.15f);
+        m_cancelButton.DOAnchorPos(m_cancelButtonDefaultPos - Vector2.right * 250, 0.25f).SetDelay(0.15f);
     }
 
 	/// <summary>

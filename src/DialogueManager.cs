@@ -15,6 +15,9 @@ public class DialogueManager : MonoBehaviour
     //  If the animation is active, it can't play next.
     private bool m_canPlayNext; 
 
+    //  The typing coroutine last started, so TypeText can stop it.
+    private IEnumerator m_typeText;
+
     //  Holds the letter type speed.
     public float m_letterSpeed;
     
@@ -228,7 +231,7 @@ public class DialogueManager : MonoBehaviour
                 break;
 
             default:
-                StartCoroutine(TypeTextCoroutine());
+                StartCoroutine(m_typeText = TypeTextCoroutine());
 
                 DOTween.Kill(3333, false);
                 m_nextLineImage.DOColor(Color.white * 0.0f, 0.25f);
@@ -325,7 +328,7 @@ public class DialogueManager : MonoBehaviour
 
         SetTaskImage(delay);
 
-        StartCoroutine(TypeTextCoroutine(delay));
+        StartCoroutine(m_typeText = TypeTextCoroutine(delay));
 	}
 
 	//  End the animation for the text box.
@@ -509,8 +512,11 @@ public class DialogueManager : MonoBehaviour
 	[ContextMenu("TypeText")]
 	private void TypeText()
     {
-        StopCoroutine(TypeTextCoroutine());
-		StartCoroutine(TypeTextCoroutine());
+        if (m_typeText != null)
+        {
+            StopCoroutine(m_typeText);
+        }
+		StartCoroutine(m_typeText = TypeTextCoroutine());
 	}
 
 	IEnumerator TypeTextCoroutine(float delay = 0.0f)

@@ -16,6 +16,7 @@ public class GaltatiaMenu : MonoBehaviour
         if(Input.GetMouseButtonDown(0))
         {
             SceneManager.LoadSceneAsync("mvc");
+            enabled = false;
         }
     }
 }

@@ -36,13 +36,13 @@ public class HighlightAnimation : MonoBehaviour
         }
 
         m_highlight.anchoredPosition = m_highlightDefaultPos;
-        // The looping sweep uses the shared id 77, so disabling any instance kills the loops of
-        // all instances.
-        m_highlight.DOAnchorPos(m_highlightDefaultPos + Vector2.right * m_distance, m_time).SetLoops(-1).SetId(77);
+        // The looping sweep uses this component as its id, so disabling an instance kills only its
+        // own loop.
+        m_highlight.DOAnchorPos(m_highlightDefaultPos + Vector2.right * m_distance, m_time).SetLoops(-1).SetId(this);
     }
 
     private void OnDisable() 
     {
-        DOTween.Kill(77);
+        DOTween.Kill(this);
     }
 }

@@ -210,7 +210,7 @@ public class ItemBehaviour : MonoBehaviour {
 		m_image.color = Color.white * 1;
 		var currScale = transform.localScale.x;
 		var initPos =  g.transform.localPosition;
-		g.transform.position = new Vector3(transform.localPosition.x, transform.localPosition.y + 10, transform.localPosition.z);
+		g.transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y + 10, transform.localPosition.z);
 		g.transform.DOLocalMove(initPos,0.3f).SetEase(Ease.Linear);
 
 		yield return new WaitForSeconds(0.3f);

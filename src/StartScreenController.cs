@@ -97,7 +97,7 @@ public class StartScreenController : MonoBehaviour
     
     public void AddCoins(int amount)
     {
-        SaveManager.instance.SaveInt(SaveData.CoinsAmount, amount);
+        SaveManager.instance.SaveIntAdd(SaveData.CoinsAmount, amount);
         print("Coins amount" + PlayerPrefs.GetInt(SaveData.CoinsAmount.ToString()));
     }
 

@@ -222,6 +222,7 @@ public class TutorialManager : MonoBehaviour
                 m_collider2.SetActive(false);
                 m_dialogueTransform.gameObject.SetActive(false);
                 m_decorationChangeArrow.gameObject.SetActive(false);
+                DOTween.Kill(1000);
                 break;
 
             case 7:
@@ -244,6 +245,7 @@ public class TutorialManager : MonoBehaviour
                 m_collider2.SetActive(false);
                 m_dialogueTransform.gameObject.SetActive(false);
                 m_rewardArrow.gameObject.SetActive(false);
+                DOTween.Kill(1000);
                 break;
 
             case 9:
@@ -266,11 +268,13 @@ public class TutorialManager : MonoBehaviour
                 m_newsFeedCollider.SetActive(false);
                 m_dialogueTransform.gameObject.SetActive(false);
                 m_newsFeedArrow.gameObject.SetActive(false);
+                DOTween.Kill(1000);
                 break;
 
             case 11:
                 m_isTutorial = false;
                 m_friendsArrow.gameObject.SetActive(true);
+                DOTween.Kill(1000);
                 // Keeps x and puts y at -25 before starting the bounce, so calling this step again
                 // does not push the arrow further each time. Example: (140, 10) becomes (140, -25)
                 // and bounces up to y 10.
@@ -281,6 +285,7 @@ public class TutorialManager : MonoBehaviour
             case 12:
                 m_isTutorial = false;
                 m_friendsArrow.gameObject.SetActive(false);
+                DOTween.Kill(1000);
                 break;
                 
             // The letter step waits 0.5 s after showing the HUD and again after showing the letter
@@ -305,6 +310,7 @@ public class TutorialManager : MonoBehaviour
                 m_letterCutOut.gameObject.SetActive(false);
                 m_dialogueTransform.gameObject.SetActive(false);
                 m_letterArrow.gameObject.SetActive(false);
+                DOTween.Kill(1000);
                 // Position and text are reset while the bubble is hidden, so the bubble shows the
                 // letter values next time it opens.
                 m_dialogueTransform.anchoredPosition = m_letterDialoguePos;

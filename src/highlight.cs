@@ -22,11 +22,12 @@ public class highlight : MonoBehaviour {
         // 70% opacity over one second.
         ellipse.transform.localScale = new Vector3(5f, 5f, 1);
         ellipse.color = new Color(1, 1, 1, 0);
-        Sequence s = DOTween.Sequence();
+        Sequence s = DOTween.Sequence().SetId(gameObject.GetInstanceID());
         s.Append(ellipse.transform.DOScale(new Vector3(1, 1, 1), 1));
         s.Join(ellipse.DOColor(new Color(1, 1, 1, 0.7f), 1));
     }
     void hideHighlight() {
+        DOTween.Kill(gameObject.GetInstanceID());
         Sequence s = DOTween.Sequence();
         s.Join(ellipse.DOColor(new Color(1, 1, 1, 0), 0.5f));
     }
