@@ -29,13 +29,14 @@ public class City : MonoBehaviour
         public SavedCity(City city)
         {
             Name = SceneManager.GetActiveScene().name;
+            Available = !city.Locked;
             SavedBuildings = new BaseBuilding.SavedBuilding[city.Buildings.Length];
 
             for (var i = 0; i < city.Buildings.Length; i++)
             {
                 if (city.Buildings[i] == null)
                 {
-                    return;
+                    continue;
                 }
 
                 SavedBuildings[i] = city.Buildings[i].Save();
@@ -76,10 +77,14 @@ public class City : MonoBehaviour
     {
         for (var i = 0; i < saved.SavedBuildings.Length; i++)
         {
+            if (Buildings[i] == null)
+            {
+                continue;
+            }
             Buildings[i].SetLevel(saved.SavedBuildings[i].Level);
         }
 
-        Locked = saved.Available;
+        Locked = !saved.Available;
     }
 
 

@@ -334,7 +334,8 @@ public class CityController : MonoBehaviour
         Building[] buildings = _instances[CityIndex].Buildings;
         foreach (Building b in buildings)
         {
-             b.ToggleUpgradable();
+            if (b != null)
+                b.ToggleUpgradable();
         }
     }
 
@@ -449,7 +450,8 @@ public class CityController : MonoBehaviour
 
         foreach (Building b in buildings)
         {
-            b.ToggleUpgradable();
+            if (b != null)
+                b.ToggleUpgradable();
         }
 
         if (obj.IsMaxUpgraded)
@@ -480,7 +482,7 @@ public class CityController : MonoBehaviour
         Building[] buildings = _instances[CityIndex].Buildings;
         foreach (Building b in buildings)
         {
-            if (!b.IsMaxUpgraded)
+            if (b != null && !b.IsMaxUpgraded)
                 return;
         }
     }
@@ -519,7 +521,8 @@ public class CityController : MonoBehaviour
             for (int x = 0; x < city.Buildings.Length; x++)
             {
                 Debug.Log(x);
-                serializedCity.Buildings[x] = new SerializedBuilding {Level = city.Buildings[x].GetLevel()};
+                if (city.Buildings[x] != null)
+                    serializedCity.Buildings[x] = new SerializedBuilding {Level = city.Buildings[x].GetLevel()};
             }
 
             cities[i] = serializedCity;

@@ -123,12 +123,29 @@ namespace Tests
                 saved = (City.SavedCity)new XmlSerializer(typeof(City.SavedCity)).Deserialize(stream);
             }
             Assert.Equal(new[] { 2, 2, 3 }, saved.SavedBuildings.Select(b => b.Level));
+            Assert.True(saved.Available);
             City hills = city.GetCityInstances()[1];
             hills.LoadFromSaved(saved);
             Assert.Equal(new[] { 2, 2, 2 }, hills.Buildings.Select(b => b.GetLevel()));
+            Assert.False(hills.Locked);
 
             city.UnlockNext();
             Assert.False(city.GetCityInstances()[2].Locked);
+
+            // A city with an empty building slot: the gold check, an upgrade, the save and its export skip the slot.
+            hills.Buildings[0] = null;
+            GameStatus.GoldPoints = 1500;
+            Host.Execute("click City/Cities/GreenHills(Clone)/Park");
+            Host.Execute("click " + Upgrade);
+            Assert.Equal((300, 3), (GameStatus.GoldPoints, GameStatus.Cities[1].Buildings[1].Level));
+            hills.Export(file);
+            using (FileStream stream = File.OpenRead(file))
+            {
+                saved = (City.SavedCity)new XmlSerializer(typeof(City.SavedCity)).Deserialize(stream);
+            }
+            Assert.Equal(new int?[] { null, 3, 2 }, saved.SavedBuildings.Select(b => b?.Level));
+            hills.LoadFromSaved(saved);
+            Assert.Equal(3, hills.Buildings[1].GetLevel());
         }
 
         [Fact]
@@ -151,6 +168,8 @@ namespace Tests
             GameStatus.CheckBoostRestoration();
             GameStatus.Boosts = 3;
             GameStatus.SetOrder(0, 1, new OrderData { type = 2, count = 7 });
+            GameStatus.CurrentMoves = 4;
+            GameStatus.SetRestoreTime();
             UpgradeTimes("Cafe", 1);
             Host.Execute("wait 0.2");
 
@@ -163,6 +182,8 @@ namespace Tests
             Assert.Equal(900, GameStatus.GoldPoints);
             Assert.Equal(3, GameStatus.Boosts);
             Assert.Equal(7, GameStatus.Orders[0][1].count);
+            Assert.Equal(4, GameStatus.CurrentMoves);
+            Assert.InRange(GameStatus.GetTimeLeft().TotalMinutes, 14, 15);
             Host.Execute("scene City");
             Host.Execute("wait 0.2");
             Assert.Equal(1, CityController.GetInstance().GetCityInstances()[0].Buildings[0].GetLevel());
@@ -172,6 +193,7 @@ namespace Tests
             Run(GameStatus.Instance().ServerLoad());
             Assert.Equal(900, GameStatus.GoldPoints);
             Assert.Equal(1, GameStatus.Cities[0].Buildings[0].Level);
+            GameStatus.RestoreMoves();
         }
 
         [Fact]

@@ -239,7 +239,7 @@ public class GameStatus : MonoBehaviour
     public static void SetRestoreTime()
     {
         DateTime restoreAt = DateTime.Now.AddMinutes(MinutesToRestore);
-        if (RestoreDate < DateTime.Now)
+        if (RestoreDate < DateTime.Now || RestoreDate == DateTime.MaxValue)
         {
             RestoreDate = restoreAt;
         }
@@ -284,7 +284,10 @@ public class GameStatus : MonoBehaviour
     private void OnBeforeExit()
     {
         SetRestoreTime();
-        SyncSave();
+        if (IsReady())
+        {
+            SyncSave();
+        }
     }
 
     private void OnApplicationPause(bool pauseStatus)
@@ -593,7 +596,7 @@ public class GameStatus : MonoBehaviour
 
     private IEnumerator UpdateToken()
     {
-        GetToken();
+        yield return GetToken();
 	    yield break;
     }
     private IEnumerator GetToken()
@@ -632,6 +635,7 @@ public class GameStatus : MonoBehaviour
 	    {
 		    Debug.Log("Failed get server data. Load local");
 		    //SERVER ERROR
+		    _currentMoves = GameStatus.Moves;
 	    }
 	    else
 	    {
@@ -643,7 +647,7 @@ public class GameStatus : MonoBehaviour
 		    {
 			    var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
 			    SerialisedData data = (SerialisedData) serializer.Deserialize(XmlReader.Create(new StringReader(GameStatus.XOR(req.text)), settings));
-			    _currentMoves = GameStatus.Moves;
+			    _currentMoves = data.CurrentMoves;
 			    Fill(data);
 		    }
 		    catch (Exception e)
@@ -658,7 +662,6 @@ public class GameStatus : MonoBehaviour
 			    yield return GameStatus.Save();
 		    }
 	    }
-	    _currentMoves = GameStatus.Moves;
     }
 
     private static bool _is_saving = false;
@@ -744,8 +747,11 @@ public class GameStatus : MonoBehaviour
     
     public IEnumerator StartSaveInterval()
     {
-        yield return new WaitForSeconds(60);
-        StartCoroutine(GameStatus.Save());
+        while (true)
+        {
+            yield return new WaitForSeconds(60);
+            StartCoroutine(GameStatus.Save());
+        }
     }
 
     public IEnumerator AsyncInit()
@@ -799,6 +805,7 @@ public class GameStatus : MonoBehaviour
         if (!string.IsNullOrEmpty(req.error))
         {
             //SERVER ERROR
+            IsServerAvailable = false;
         }
         else
         {
