@@ -42,10 +42,10 @@ public class BaseBuilding : MonoBehaviour {
         _upgradeIndicator.transform.SetParent(UpgradeableIndicatorPivot ?? transform, false);
         _upgradeIndicator.gameObject.SetActive(false);
         ToggleUpgradable();
-        foreach (var b in InteractionButtons)
+        foreach (var button in InteractionButtons)
         {
             Debug.Log("Click Handler Added");
-            b.onClick.AddListener(OnClickHandler);
+            button.onClick.AddListener(OnClickHandler);
         }
     }
 

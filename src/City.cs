@@ -186,11 +186,11 @@ public class City : MonoBehaviour
         }
     }
 
-    private void OnBuildingClicked(BaseBuilding obj)
+    private void OnBuildingClicked(BaseBuilding building)
     {
         if (BuildingClickedEvent != null)
         {
-            BuildingClickedEvent(obj);
+            BuildingClickedEvent(building);
         }
     }
     private void Start() {

@@ -265,9 +265,9 @@ public class CityController : MonoBehaviour
             _indicator.gameObject.SetActive(false);
         }
         
-        foreach (var b in PanelButtons)
+        foreach (var button in PanelButtons)
         {
-            b.Deactivate();
+            button.Deactivate();
         }
         // PanelButtons must hold one button per city in the same order, or ElementAt throws or
         // lights the wrong dot.
@@ -444,7 +444,7 @@ public class CityController : MonoBehaviour
     /// Moves the upgrade indicator onto the clicked building, or hides it when the building is at
     /// max level.
     /// </summary>
-    private void OnBuildingSelect(BaseBuilding obj)
+    private void OnBuildingSelect(BaseBuilding building)
     {
         Building[] buildings = _instances[CityIndex].Buildings;
 
@@ -454,7 +454,7 @@ public class CityController : MonoBehaviour
                 b.ToggleUpgradable();
         }
 
-        if (obj.IsMaxUpgraded)
+        if (building.IsMaxUpgraded)
         {
             _indicator.gameObject.SetActive(false);
             return;
@@ -462,19 +462,19 @@ public class CityController : MonoBehaviour
         // Parenting to the building and then reusing the prefab's anchored position gives the
         // offset relative to the building; reparenting to the overlay afterwards keeps that world
         // position and draws it above the buildings.
-        _indicator.transform.SetParent(obj.GetTransform(), false);
+        _indicator.transform.SetParent(building.GetTransform(), false);
         _indicator.GetComponent<RectTransform>().anchoredPosition = _indicatorPosition;
         _indicator.transform.SetParent(OverlayContainer);
         _indicator.gameObject.SetActive(true);
-        _indicator.SetData(obj);
+        _indicator.SetData(building);
     }
 
-    private void OnBuildingUpgraded(BaseBuilding obj)
+    private void OnBuildingUpgraded(BaseBuilding building)
     {
         Debug.Log("BUILDINGUPGRADE!!");
         // Spawned at the building and then moved to the overlay container so the effect draws on
         // top.
-        RectTransform upgradeEffect = Instantiate(UpgradeEffect, obj.transform, false).GetComponent<RectTransform>();
+        RectTransform upgradeEffect = Instantiate(UpgradeEffect, building.transform, false).GetComponent<RectTransform>();
         upgradeEffect.transform.SetParent(OverlayContainer);
         SaveCities();
         Upgrade.Invoke();

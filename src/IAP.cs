@@ -15,7 +15,7 @@ public class IAP : MonoBehaviour, IStoreListener
     private bool m_PurchaseInProgress;
     private UnityEngine.UI.Selectable m_InteractableSelectable;
 
-    IAppleConfiguration iac;
+    IAppleConfiguration m_AppleConfiguration;
 
     public List<Product> ProductsData;
 
@@ -55,7 +55,7 @@ public class IAP : MonoBehaviour, IStoreListener
             // Enumerate all Products we want to purchase.
             foreach (var product in _products.Keys)
                 builder.AddProduct(product, ProductType.Consumable);
-            iac = builder.Configure<IAppleConfiguration>();
+            m_AppleConfiguration = builder.Configure<IAppleConfiguration>();
             UnityPurchasing.Initialize(this, builder);
         }
     }
@@ -97,7 +97,7 @@ public class IAP : MonoBehaviour, IStoreListener
         return PurchaseProcessingResult.Complete;
     }
 
-    public void OnPurchaseFailed(Product item, PurchaseFailureReason r)
+    public void OnPurchaseFailed(Product item, PurchaseFailureReason reason)
     {
         m_PurchaseInProgress = false;
         Debug.LogError("IAP failed");
@@ -143,11 +143,11 @@ public class IAP : MonoBehaviour, IStoreListener
 
     public static string[] GetProductInfo(string productId)
     {
-        foreach (var p in Instance.ProductsData)
+        foreach (var product in Instance.ProductsData)
         {
-            if (p.definition.storeSpecificId == productId)
+            if (product.definition.storeSpecificId == productId)
             {
-                var arr = p.metadata.localizedTitle.Split('|');
+                var arr = product.metadata.localizedTitle.Split('|');
                 return arr;
             }
         }

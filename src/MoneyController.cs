@@ -5,14 +5,14 @@ public class MoneyController {
         return _money;
     }
 
-    public static int SetMoney(int a) {
-        _money += a;
+    public static int SetMoney(int amount) {
+        _money += amount;
         return _money;
     }
 
-    public static bool DrawMoney(int a) {
-        if (_money>=a) {
-            _money -= a;
+    public static bool DrawMoney(int amount) {
+        if (_money>=amount) {
+            _money -= amount;
             return true;
         }
         return false;

@@ -29,9 +29,9 @@ namespace Bank
 
 			DontDestroyOnLoad(gameObject);
 
-			var l = InApps.Cast<IInApp>().ToList();
-			l.Add(Subscription);
-			_store = new InAppStore(l);
+			var inApps = InApps.Cast<IInApp>().ToList();
+			inApps.Add(Subscription);
+			_store = new InAppStore(inApps);
 			_store.Init();
 		}
 	}

@@ -614,8 +614,8 @@ public class GameStatus : MonoBehaviour
 	    }
 	    else
 	    {
-		    TokenResponse s = JsonUtility.FromJson<TokenResponse>(req.text);
-		    Token = s.token;
+		    TokenResponse response = JsonUtility.FromJson<TokenResponse>(req.text);
+		    Token = response.token;
 	    }
     }
 
