@@ -147,8 +147,7 @@ public class IAP : MonoBehaviour, IStoreListener
         {
             if (product.definition.storeSpecificId == productId)
             {
-                var arr = product.metadata.localizedTitle.Split('|');
-                return arr;
+                return product.metadata.localizedTitle.Split('|');
             }
         }
         return null;

@@ -61,8 +61,7 @@ namespace Bank
 			var localizedPrice = product.metadata.localizedPrice;
 			var isoCurrencyCode = product.metadata.isoCurrencyCode;
 
-			var logValue = (float)localizedPrice;
-			Facebook.Unity.FB.LogPurchase(logValue, isoCurrencyCode);
+			Facebook.Unity.FB.LogPurchase((float)localizedPrice, isoCurrencyCode);
 		}
 		
 		private void AppsFlyerLogTransaction(string inApp)
