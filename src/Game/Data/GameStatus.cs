@@ -51,7 +51,7 @@ public class GameStatus : MonoBehaviour
     public static OrderData[][] Orders = new OrderData[3][];
 
     [SerializeField]
-    public static SerializedCity[] Cities = new SerializedCity[10];
+    public static SerializedCity[] Cities = new SerializedCity[SerialisedData.MAX_CITIES];
 
     private static DateTime RestoreDate = DateTime.MaxValue;
     private static DateTime PauseDateTime = DateTime.MaxValue;
@@ -318,9 +318,9 @@ public class GameStatus : MonoBehaviour
     public static void FailSaveFillCity(int index)
     {
         Cities[index] = new SerializedCity();
-        Cities[index].Buildings = new SerializedBuilding[10];
+        Cities[index].Buildings = new SerializedBuilding[SerialisedData.MAX_BUILDINGS];
         Cities[index].Locked = true;
-        for (int j = 0; j < 10; j++)
+        for (int j = 0; j < SerialisedData.MAX_BUILDINGS; j++)
         {
             Cities[index].Buildings[j] = new SerializedBuilding();
             Cities[index].Buildings[j].Level = 0;
@@ -330,7 +330,7 @@ public class GameStatus : MonoBehaviour
     public static void FailSaveFill()
     {
         Debug.Log("FAIL SAVE FILL");
-        Cities = new SerializedCity[10];
+        Cities = new SerializedCity[SerialisedData.MAX_CITIES];
         for (int i = 0; i < Cities.Length; i++)
         {
             FailSaveFillCity(i);
