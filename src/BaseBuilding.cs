@@ -93,13 +93,13 @@ public class BaseBuilding : MonoBehaviour {
             _upgradeIndicator.SetActive(false);
         }
     }
-    public void SetLevel(int l) {
-        if (l >= Levels.Length) {
-            l = Levels.Length - 1;
+    public void SetLevel(int levelId) {
+        if (levelId >= Levels.Length) {
+            levelId = Levels.Length - 1;
         }
 
-        _buildingLevelId = l;
-        var level = Levels[l];
+        _buildingLevelId = levelId;
+        var level = Levels[levelId];
         var img = gameObject.GetComponent<Image>();
         img.sprite = level.Sprite;
         img.SetNativeSize();
