@@ -42,10 +42,10 @@ public class BaseBuilding : MonoBehaviour {
         _upgradeIndicator.transform.SetParent(UpgradeableIndicatorPivot ?? transform, false);
         _upgradeIndicator.gameObject.SetActive(false);
         ToggleUpgradable();
-        foreach (var b in InteractionButtons)
+        foreach (var button in InteractionButtons)
         {
             Debug.Log("Click Handler Added");
-            b.onClick.AddListener(OnClickHandler);
+            button.onClick.AddListener(OnClickHandler);
         }
     }
 
@@ -93,13 +93,13 @@ public class BaseBuilding : MonoBehaviour {
             _upgradeIndicator.SetActive(false);
         }
     }
-    public void SetLevel(int l) {
-        if (l >= Levels.Length) {
-            l = Levels.Length - 1;
+    public void SetLevel(int levelId) {
+        if (levelId >= Levels.Length) {
+            levelId = Levels.Length - 1;
         }
 
-        _buildingLevelId = l;
-        var level = Levels[l];
+        _buildingLevelId = levelId;
+        var level = Levels[levelId];
         var img = gameObject.GetComponent<Image>();
         img.sprite = level.Sprite;
         img.SetNativeSize();
