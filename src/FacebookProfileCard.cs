@@ -11,7 +11,7 @@ public class FacebookProfileCard : MonoBehaviour
     [SerializeField] private Text m_profileName;
     private bool m_isSelected;
     private Friend m_friend;
-    private Rect m_dummyRect;
+    private Rect m_avatarRect;
 
     private void Update()
     {
@@ -19,9 +19,9 @@ public class FacebookProfileCard : MonoBehaviour
         // once, while the image is still empty.
         if (m_friend != null && m_friend.Avatar != null && m_profilePic.sprite == null)
         {
-            m_dummyRect.Set(0,0,m_friend.Avatar.width, m_friend.Avatar.height);
+            m_avatarRect.Set(0,0,m_friend.Avatar.width, m_friend.Avatar.height);
             // The pivot is centred, and the rect covers the whole texture.
-            m_profilePic.sprite = Sprite.Create(m_friend.Avatar, m_dummyRect, Vector2.one * 0.5f);
+            m_profilePic.sprite = Sprite.Create(m_friend.Avatar, m_avatarRect, Vector2.one * 0.5f);
         }
     }
 

@@ -11,7 +11,7 @@ public class InboxCard : MonoBehaviour
 
     private FirebaseMessage m_firebaseMessage;
     private string m_firebaseMessageID;
-    private Rect m_dummyRect;
+    private Rect m_avatarRect;
 
     /// <summary>
     /// Ask messages show a send button and gift messages show an accept button. ButtonClick uses
@@ -43,8 +43,8 @@ public class InboxCard : MonoBehaviour
     void SetAvatar(Texture2D tex)
     {
         // The sprite uses the whole texture with a centred pivot.
-        m_dummyRect.Set(0, 0, tex.width, tex.height);
-        m_profilePic.sprite = Sprite.Create(tex, m_dummyRect, Vector2.one * 0.5f);
+        m_avatarRect.Set(0, 0, tex.width, tex.height);
+        m_profilePic.sprite = Sprite.Create(tex, m_avatarRect, Vector2.one * 0.5f);
     }
 
     public void ButtonClick()

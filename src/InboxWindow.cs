@@ -117,13 +117,13 @@ public class InboxWindow : Window
             Destroy(card.gameObject);
         }
         m_cardsList.Clear();
-        int identifier = 0;
+        int index = 0;
         foreach (var msg in FirebaseManager.Instance.Messages)
         {
             var newCard = Instantiate(m_cardPrefab, m_cardParent);
             m_cardsList.Add(newCard.GetComponent<InboxCard>());
-            m_cardsList[identifier].SetCard(msg.Value, msg.Key);
-            identifier++;
+            m_cardsList[index].SetCard(msg.Value, msg.Key);
+            index++;
         }
     }
 }

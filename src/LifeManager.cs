@@ -7,9 +7,9 @@ using UnityEngine;
 /// </summary>
 public class LifeManager : MonoBehaviour
 {
-    private System.TimeSpan m_dummyTimespan;
-    private int m_dummyLives;
-    private string m_dummyString;
+    private System.TimeSpan m_timeLeft;
+    private int m_lives;
+    private string m_timerText;
     public static LifeManager instance;
     /// <summary>
     /// Minutes between refills, despite being a float used as time.
@@ -25,19 +25,19 @@ public class LifeManager : MonoBehaviour
     {
         if (!PlayerPrefs.HasKey(SaveData.LivesAmount.ToString()))
         {
-            m_dummyLives = m_lifeAmount;
+            m_lives = m_lifeAmount;
             SaveManager.instance.SaveInt(SaveData.LivesAmount, m_lifeAmount);
         }
         else
         {
-            m_dummyLives = SaveManager.instance.m_intsData[SaveData.LivesAmount];
-            if (m_dummyLives < m_lifeAmount)
+            m_lives = SaveManager.instance.m_intsData[SaveData.LivesAmount];
+            if (m_lives < m_lifeAmount)
             {
                 StartCoroutine(StartCounter());
             }
             if (HUDManager.instance)
             {
-                HUDManager.instance.UpdateLife(m_dummyLives.ToString());
+                HUDManager.instance.UpdateLife(m_lives.ToString());
             }
         }
 
@@ -50,22 +50,22 @@ public class LifeManager : MonoBehaviour
     /// </summary>
     public void RefillLives()
     {
-        if (m_dummyLives >= m_lifeAmount)
+        if (m_lives >= m_lifeAmount)
         {
             return;
         }
-        m_dummyLives = m_lifeAmount;
-        SaveManager.instance.SaveInt(SaveData.LivesAmount, m_dummyLives);
+        m_lives = m_lifeAmount;
+        SaveManager.instance.SaveInt(SaveData.LivesAmount, m_lives);
         StopAllCoroutines();
         if (HUDManager.instance)
         {
             HUDManager.instance.UpdateLifeTimer("Full");
-            HUDManager.instance.UpdateLife(m_dummyLives.ToString());
+            HUDManager.instance.UpdateLife(m_lives.ToString());
         }
     }
     public bool CanRefillLives()
     {
-        if (m_dummyLives >= m_lifeAmount)
+        if (m_lives >= m_lifeAmount)
         {
             return false;
         }
@@ -73,15 +73,15 @@ public class LifeManager : MonoBehaviour
     }
     public void AddLife()
     {
-        m_dummyLives++;
+        m_lives++;
 
         if (HUDManager.instance)
         {
-            HUDManager.instance.UpdateLife(m_dummyLives.ToString());
+            HUDManager.instance.UpdateLife(m_lives.ToString());
         }
-        SaveManager.instance.SaveInt(SaveData.LivesAmount, m_dummyLives);
+        SaveManager.instance.SaveInt(SaveData.LivesAmount, m_lives);
 
-        if (m_dummyLives < m_lifeAmount)
+        if (m_lives < m_lifeAmount)
         {
             // The next deadline is chained from the previous one rather than from now, so lives
             // missed while the game was closed catch up one after another on start.
@@ -104,38 +104,38 @@ public class LifeManager : MonoBehaviour
     {
         // The countdown only starts when leaving a full count; below that a countdown is already
         // running.
-        if (m_dummyLives == m_lifeAmount)
+        if (m_lives == m_lifeAmount)
         {
             SaveManager.instance.SaveString(SaveData.NextLifeTime, System.DateTime.Now.AddMinutes(m_timeBetweenPlays).ToString());
             StartCoroutine(StartCounter());
         }
-        m_dummyLives--;
+        m_lives--;
         if (HUDManager.instance)
         {
-            HUDManager.instance.UpdateLife(m_dummyLives.ToString());
+            HUDManager.instance.UpdateLife(m_lives.ToString());
         }
-        SaveManager.instance.SaveInt(SaveData.LivesAmount, m_dummyLives);
+        SaveManager.instance.SaveInt(SaveData.LivesAmount, m_lives);
 
     }
     private IEnumerator StartCounter()
     {
 
         // Parsed with the current culture, matching the culture ToString used when saving.
-        var dt = System.Convert.ToDateTime(SaveManager.instance.m_stringsData[SaveData.NextLifeTime]);
+        var nextLifeTime = System.Convert.ToDateTime(SaveManager.instance.m_stringsData[SaveData.NextLifeTime]);
 
-        while (System.DateTime.Now < dt)
+        while (System.DateTime.Now < nextLifeTime)
         {
             // One second is added to the remaining time so the display reads 00:01 rather than
             // 00:00 in the last second.
-            m_dummyTimespan = dt - System.DateTime.Now.Add(System.TimeSpan.FromSeconds(-1));
-            m_dummyString = ConvertToDoubleLetter(m_dummyTimespan);
+            m_timeLeft = nextLifeTime - System.DateTime.Now.Add(System.TimeSpan.FromSeconds(-1));
+            m_timerText = ConvertToDoubleLetter(m_timeLeft);
             if (HUDManager.instance)
             {
-                HUDManager.instance.UpdateLifeTimer(m_dummyString);
+                HUDManager.instance.UpdateLifeTimer(m_timerText);
             }
             if (NoMoreLivesWindow.instance)
             {
-                NoMoreLivesWindow.instance.UpdateLifeText(m_dummyString);
+                NoMoreLivesWindow.instance.UpdateLifeText(m_timerText);
             }
             yield return new WaitForSeconds(0.75f);
         }
@@ -146,25 +146,25 @@ public class LifeManager : MonoBehaviour
     /// </summary>
     private string ConvertToDoubleLetter(System.TimeSpan timespan)
     {
-        m_dummyString = string.Empty;
+        m_timerText = string.Empty;
         if (timespan.Minutes >= 10)
         {
-            m_dummyString += timespan.Minutes;
+            m_timerText += timespan.Minutes;
         }
         else
         {
-            m_dummyString += "0" + timespan.Minutes;
+            m_timerText += "0" + timespan.Minutes;
         }
-        m_dummyString += ":";
+        m_timerText += ":";
         if (timespan.Seconds >= 10)
         {
-            m_dummyString += timespan.Seconds;
+            m_timerText += timespan.Seconds;
         }
         else
         {
-            m_dummyString += "0" + timespan.Seconds;
+            m_timerText += "0" + timespan.Seconds;
         }
-        return m_dummyString;
+        return m_timerText;
     }
 
 

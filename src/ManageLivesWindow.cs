@@ -14,7 +14,7 @@ public class ManageLivesWindow : Window
     [SerializeField] private GameObject m_noFriendsText;
     protected List<FacebookProfileCard> m_cardsList = new List<FacebookProfileCard>();
 
-    int m_dummyInt;
+    int m_cardCount;
 
     protected override void Awake()
     {
@@ -54,7 +54,7 @@ public class ManageLivesWindow : Window
     /// </summary>
     private IEnumerator CreateCards(List<Friend> friends)
     {
-        m_dummyInt = 0;
+        m_cardCount = 0;
         foreach (FacebookProfileCard card in m_cardsList)
         {
             Destroy(card.gameObject);
@@ -65,9 +65,9 @@ public class ManageLivesWindow : Window
         {
             m_cardsList.Add(Instantiate(m_cardPrefab, m_cardParent).GetComponent<FacebookProfileCard>());
             m_cardsList[m_cardsList.Count - 1].SetCard(item);
-            m_dummyInt++;
+            m_cardCount++;
 
-            if (m_dummyInt > 23)
+            if (m_cardCount > 23)
             {
                 break;
             }
@@ -76,7 +76,7 @@ public class ManageLivesWindow : Window
         }
 
         // A zero count means the list was empty, so the no-friends text is shown.
-        if (m_dummyInt == 0)
+        if (m_cardCount == 0)
         {
             m_noFriendsText.SetActive(true);
         }
