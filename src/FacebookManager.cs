@@ -161,13 +161,13 @@ public class FacebookManager : MonoBehaviour
 
    public IEnumerator GetPicture(string urlstring, Action<Texture2D> onTextureLoad)
     {
-        WWW url = new WWW(urlstring);
-        Texture2D textFb2 = new Texture2D(128, 128, TextureFormat.DXT1, false);
-        yield return url;
-        url.LoadImageIntoTexture(textFb2);
+        WWW www = new WWW(urlstring);
+        Texture2D texture = new Texture2D(128, 128, TextureFormat.DXT1, false);
+        yield return www;
+        www.LoadImageIntoTexture(texture);
         if (onTextureLoad != null)
         {
-            onTextureLoad(textFb2);
+            onTextureLoad(texture);
         }
     }
 

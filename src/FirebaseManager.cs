@@ -67,13 +67,11 @@ public class FirebaseManager : MonoBehaviour
         else
         {
             /// we need Levels name header so need to add it and close it
-            string tmpResult = www.downloadHandler.text;
-            tmpResult = tmpResult.Insert(0, "{\"Levels\":");
-            tmpResult = tmpResult.Insert(tmpResult.Length, "}");
+            string levelsJson = www.downloadHandler.text;
+            levelsJson = levelsJson.Insert(0, "{\"Levels\":");
+            levelsJson = levelsJson.Insert(levelsJson.Length, "}");
 
-            LevelsData tmpData = new LevelsData();
-            tmpData = JsonUtility.FromJson<LevelsData>(tmpResult);
-            Levels = tmpData.Levels;
+            Levels = JsonUtility.FromJson<LevelsData>(levelsJson).Levels;
 
             if (onComplete != null)
                 onComplete();
@@ -91,20 +89,17 @@ public class FirebaseManager : MonoBehaviour
         data.Levels = new LevelData[30];
         for (int i = 0; i < 30; i++)
         {
-            string s = "Levels/Level_" + i;
+            TextAsset levelAsset = Resources.Load<TextAsset>("Levels/Level_" + i);
 
-            TextAsset t = Resources.Load<TextAsset>(s);
-
-            if (t == null)
+            if (levelAsset == null)
                 continue;
 
             Debug.LogError(i);
 
-            data.Levels[i] = JsonUtility.FromJson<LevelData>(t.text);
+            data.Levels[i] = JsonUtility.FromJson<LevelData>(levelAsset.text);
         }
 
-        var t1 = JsonUtility.ToJson(data);
-        Debug.LogError(t1);
+        Debug.LogError(JsonUtility.ToJson(data));
     }
 
     //messages
@@ -204,8 +199,7 @@ public class FirebaseManager : MonoBehaviour
 
     public string GenerateID()
     {
-        string GuidString = System.Guid.NewGuid().ToString("N");
-        return GuidString;
+        return System.Guid.NewGuid().ToString("N");
     }
 }
 

@@ -70,8 +70,7 @@ public class FriendsDialogue : MonoBehaviour
         InviteFacebookButton.onClick.AddListener(FacebookController.InviteFriends);
         GameStatus.ChangeFriendsCount.AddListener(RecalculateFriends);
 
-        int movesTotal = GameStatus.Moves;
-        TotalMoves.text = movesTotal.ToString();
+        TotalMoves.text = GameStatus.Moves.ToString();
 	}
 
     /// <summary>
@@ -79,8 +78,7 @@ public class FriendsDialogue : MonoBehaviour
     /// </summary>
     void RecalculateFriends()
     {
-        int movesTotal = GameStatus.Moves;
-        TotalMoves.text = movesTotal.ToString();
+        TotalMoves.text = GameStatus.Moves.ToString();
     }
 
     void OnDestroy()

@@ -174,9 +174,9 @@ namespace Server.Auth.Controllers
     /// </summary>
     private bool IsHavePermission(string permissionName)
     {
-      foreach (string s in Permissions)
+      foreach (string permission in Permissions)
       {
-        if (s == permissionName)
+        if (permission == permissionName)
         {
           return true;
         }
@@ -728,9 +728,9 @@ namespace Server.Auth.Controllers
 
       foreach (object permissNameObj in permissNames)
       {
-        Dictionary<string, object> permissionName = (Dictionary<string, object>) permissNameObj;
-        string key = permissionName["permission"].ToString();
-        string value = permissionName["status"].ToString();
+        Dictionary<string, object> permissionEntry = (Dictionary<string, object>) permissNameObj;
+        string key = permissionEntry["permission"].ToString();
+        string value = permissionEntry["status"].ToString();
 
         if (value == "granted")
         {
