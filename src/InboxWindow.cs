@@ -120,8 +120,7 @@ public class InboxWindow : Window
         int index = 0;
         foreach (var msg in FirebaseManager.Instance.Messages)
         {
-            var newCard = Instantiate(m_cardPrefab, m_cardParent);
-            m_cardsList.Add(newCard.GetComponent<InboxCard>());
+            m_cardsList.Add(Instantiate(m_cardPrefab, m_cardParent).GetComponent<InboxCard>());
             m_cardsList[index].SetCard(msg.Value, msg.Key);
             index++;
         }
