@@ -76,8 +76,8 @@ public class BaseGemBehaviour : MonoBehaviour
 
         transform.position = pos;
 
-        var t = Animation.state.SetAnimation(0, BLAST_ANIMATION_NAME, false);
-        yield return new Spine.Unity.WaitForSpineAnimationComplete(t);
+        var track = Animation.state.SetAnimation(0, BLAST_ANIMATION_NAME, false);
+        yield return new Spine.Unity.WaitForSpineAnimationComplete(track);
     }
 
     public virtual void Disappear()
@@ -85,17 +85,17 @@ public class BaseGemBehaviour : MonoBehaviour
 
     }
 
-    public virtual void SelectBlock(bool flag)
+    public virtual void SelectBlock(bool select)
     {
         // Skipping unchanged flags keeps repeated calls from restarting the looping animation.
-        if(flag == selected)
+        if(select == selected)
         {
             return;
         }
 
         // The flag is stored before the skeleton check, so selection stays correct even without a
         // skeleton.
-        selected = flag;
+        selected = select;
 
         if(Animation == null || Animation.state == null)
         {
@@ -104,17 +104,17 @@ public class BaseGemBehaviour : MonoBehaviour
 
         var name = Animation.state.GetCurrent(0)?.Animation.Name;
 
-        if(flag && name == ACTIVE_ANIMATION_NAME)
+        if(select && name == ACTIVE_ANIMATION_NAME)
         {
             return;
         }
 
-        if(!flag && name == IDLE_ANIMATION_NAME)
+        if(!select && name == IDLE_ANIMATION_NAME)
         {
             return;
         }
 
-        if(flag)
+        if(select)
         {
             Animation.state.SetAnimation(0, ACTIVE_ANIMATION_NAME, true);
         }

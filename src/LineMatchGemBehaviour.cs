@@ -24,13 +24,13 @@ public class LineMatchGemBehaviour : BaseGemBehaviour
         OnEnable();
     }
     
-    public  override void  SelectBlock(bool flag)
+    public  override void  SelectBlock(bool select)
     {
         // A gem with an empty Tag ignores selection.
         if (Tag == string.Empty)
             return;
         
-        if (flag)
+        if (select)
         {
             Animation.state.ClearTracks();
             Animation.state.SetAnimation(0, ACTIVE_ANIMATION_NAME, true);

@@ -16,13 +16,13 @@ namespace Ices.Behaviour
         {
             var resultList = new List<BlockBehaviour>();
          
-            var findList = GameView.BlocksData.FindAll(a => {
-                return a.info.GemType == MatchGemType;
+            var findList = GameView.BlocksData.FindAll(boardBlock => {
+                return boardBlock.info.GemType == MatchGemType;
             });
             
-            foreach (var b in findList)
+            foreach (var matchBlock in findList)
             {
-                resultList.Add(b);
+                resultList.Add(matchBlock);
             }
              
             return resultList;  
