@@ -35,7 +35,7 @@ public class AllGoalsCompleteDialogue : MonoBehaviour
     public GameController controller;
     public string NextSceneName = "start_screen";
     /// <summary>
-    /// Starts true so the booster loop is skipped unless isBoosterLevel clears it.
+    /// Starts true so the booster loop is skipped unless CheckBoosterLevel clears it.
     /// </summary>
     private bool BoostTaken = true;
 
@@ -56,13 +56,13 @@ public class AllGoalsCompleteDialogue : MonoBehaviour
  
         // Coins for the level are set to a fixed 100 here, overwriting whatever was collected.
         controller.app.model.coinsCollected = 100;
-        isBoosterLevel();
+        CheckBoosterLevel();
         GameView.Instance.UpdateCoins((int)controller.app.model.coinsCollected);
         StartCoroutine(AllGoalsCompleteAnimation());
         yield break;
     }
 
-    void isBoosterLevel()
+    void CheckBoosterLevel()
     {
         // Levels 0 and 6 offer the booster.
         if (controller.app.model.Level == 0)

@@ -15,7 +15,7 @@ public class UnlockBoostWindow : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        BoostData data=currentLevelData();
+        BoostData data=currentLevelBoost();
         if (data != null)
         {
             Icon.sprite = data.Icon;
@@ -25,7 +25,7 @@ public class UnlockBoostWindow : MonoBehaviour
         else { Close(); }
     }
 
-    BoostData currentLevelData() 
+    BoostData currentLevelBoost() 
     {
         int playerLevel = GameView.Instance.app.model.Level;
         for (int i = 0; i < boostsData.Count; i++) 
