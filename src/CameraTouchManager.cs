@@ -30,7 +30,7 @@ public class CameraTouchManager : MonoBehaviour
     [SerializeField]
     private Rect m_cameraBoundaries;
     Vector2 m_cameraSize;
-    Vector3 dummyVector3;
+    Vector3 m_cameraPosition;
 
     public bool IsEnabled;
 
@@ -55,7 +55,7 @@ public class CameraTouchManager : MonoBehaviour
         }
 
         
-        dummyVector3.Set(Mathf.Clamp(_camera.transform.position.x
+        m_cameraPosition.Set(Mathf.Clamp(_camera.transform.position.x
             , m_cameraBoundaries.xMin + m_cameraSize.x
             , m_cameraBoundaries.xMax - m_cameraSize.x)
             , 30f
@@ -63,7 +63,7 @@ public class CameraTouchManager : MonoBehaviour
             , m_cameraBoundaries.yMin + m_cameraSize.y
             , m_cameraBoundaries.yMax - m_cameraSize.y));
 
-        _camera.transform.position = dummyVector3;
+        _camera.transform.position = m_cameraPosition;
 
         if (FollowMan)
         {

@@ -158,10 +158,10 @@ public class DecorationManager : MonoBehaviour
     /// The HUD returns after 1 s. By then the hide tweens have finished; the longest is 0.15 s
     /// delay plus 0.25 s.
     /// </summary>
-    IEnumerator CancelButtonCoroutine(bool m_isTutorialChangeVariation)
+    IEnumerator CancelButtonCoroutine(bool isTutorialChangeVariation)
     {
         yield return new WaitForSeconds(1);
-        if(!m_isTutorialChangeVariation)
+        if(!isTutorialChangeVariation)
         {
             HUDManager.instance.ShowHUD(true);
         }

@@ -25,7 +25,7 @@ public class FeedEntries : UnlockBySaveData
 
     private Vector2 m_defaultSize;
 
-    private string[] m_dummyString;
+    private string[] m_textParts;
 
     private void Awake()
     {
@@ -37,13 +37,13 @@ public class FeedEntries : UnlockBySaveData
         m_nameField.text = m_avatar.m_name;
         // Example: "Hi & welcome" splits into two pieces and becomes "Hi " + name + " welcome".
         // Text with no '&' is left unchanged.
-        m_dummyString = m_text.Split('&');
+        m_textParts = m_text.Split('&');
 
         m_textField.text = string.Empty;
-        for (int a = 0; a < m_dummyString.Length; a++)
+        for (int i = 0; i < m_textParts.Length; i++)
         {
-            m_textField.text += m_dummyString[a];
-            if (a < m_dummyString.Length - 1)
+            m_textField.text += m_textParts[i];
+            if (i < m_textParts.Length - 1)
             {
                 m_textField.text += SaveManager.instance.m_stringsData[SaveData.PlayerName];
             }

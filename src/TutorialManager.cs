@@ -104,10 +104,10 @@ public class TutorialManager : MonoBehaviour
 
         // A cut-out that has been shown is never scaled back up here, so replaying a step after
         // its cut-out reached scale 1 shows it without the zoom.
-        for (int a = 0; a < m_cutOut.Length; a++)
+        for (int i = 0; i < m_cutOut.Length; i++)
         {
-            m_cutOut[a].gameObject.SetActive(false);
-            m_cutOut[a].localScale = Vector3.one * 30;
+            m_cutOut[i].gameObject.SetActive(false);
+            m_cutOut[i].localScale = Vector3.one * 30;
         }
         m_letterCutOut.gameObject.SetActive(false);
         m_letterCutOut.localScale = Vector3.one * 30;
