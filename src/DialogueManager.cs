@@ -308,7 +308,7 @@ public class DialogueManager : MonoBehaviour
         
         delay += 0.65f;
 
-        m_textBackground.DOColor(Color.white, 0.01f).SetDelay(delay).OnComplete(PopUpSound);
+        m_textBackground.DOColor(Color.white, 0.01f).SetDelay(delay).OnComplete(ShowSkipButton);
         m_textBackground.rectTransform.DOSizeDelta(m_textBackgroundSizeDeltaDefault, 0.4f, false).SetDelay(delay);
 
         if (!m_dialogue.m_list[0].m_rightCharacterTalking)
@@ -485,7 +485,7 @@ public class DialogueManager : MonoBehaviour
         }
     }
 
-    private void PopUpSound()
+    private void ShowSkipButton()
     {
         if (PlayerPrefs.HasKey(SaveData.PlayerName.ToString()))
         {
