@@ -223,7 +223,7 @@ public class TaskWindow : Window
         // Progress is AmountCompletedTasks divided by the tasksToUnlock of the next present. For
         // example, 3 of 4 gives 0.75, so the bar tweens to 75% width over 2 s.
         float finalValue = (float) SaveManager.instance.m_intsData[SaveData.AmountCompletedTasks] /
-                           (float) GameManager.instance.m_presents[SaveManager.instance.m_intsData[SaveData.NextPresent]].m_tasksToUnlock;
+                           GameManager.instance.m_presents[SaveManager.instance.m_intsData[SaveData.NextPresent]].m_tasksToUnlock;
         m_taskBarTransform.DOSizeDelta(Vector2.up * m_taskBarDefaultSizeDelta.y +
                                        Vector2.right * m_taskBarDefaultSizeDelta.x * finalValue, 2, false);
         // The int cast truncates, so 1 of 3 is saved as 33.
@@ -238,7 +238,7 @@ public class TaskWindow : Window
         // going from 2/4 to 3/4 counts 50 to 75.
         float value = (float) Mathf.Max(0,
                           SaveManager.instance.m_intsData[SaveData.AmountCompletedTasks] - 1) /
-                      (float) GameManager.instance.m_presents[SaveManager.instance.m_intsData[SaveData.NextPresent]]
+                      GameManager.instance.m_presents[SaveManager.instance.m_intsData[SaveData.NextPresent]]
                           .m_tasksToUnlock * 100;
 
         DOTween.To(() => value, x => value = x, percentage * 100, 2);
