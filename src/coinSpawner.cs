@@ -37,8 +37,7 @@ public class coinSpawner : MonoBehaviour {
             // named CoinAttractor this throws.
             attractor = GameObject.Find("CoinAttractor").transform;
         }
-        int rnd = Random.Range(1, 3);
-        StartCoroutine(spawnCoinSequence(rnd, new Vector2(transform.position.x, transform.position.y)));
+        StartCoroutine(spawnCoinSequence(Random.Range(1, 3), new Vector2(transform.position.x, transform.position.y)));
     }
 
     public void spawnCoins(int amount, Vector2 SpawnPos)
@@ -46,7 +45,7 @@ public class coinSpawner : MonoBehaviour {
         Instantiate(explosion, SpawnPos, Quaternion.identity, transform);
         for (int i = 0; i < amount; i++)
         {
-            GameObject coinGO = Instantiate(coin, SpawnPos, Quaternion.identity) as GameObject;
+            GameObject coinGO = Instantiate(coin, SpawnPos, Quaternion.identity);
             // Random direction on the unit circle; the coin starts 0.2 units out that way and is
             // pushed with a force of 200.
             float angle = UnityEngine.Random.Range(0f, 360f);
@@ -67,7 +66,7 @@ public class coinSpawner : MonoBehaviour {
         Instantiate(explosion, SpawnPos, Quaternion.identity, transform);
         for (int i = 0; i < amount; i++)
         {
-            GameObject coinGO = Instantiate(coin, SpawnPos, Quaternion.identity) as GameObject;
+            GameObject coinGO = Instantiate(coin, SpawnPos, Quaternion.identity);
             float angle = UnityEngine.Random.Range(0f, 360f);
             float nx = Mathf.Cos(angle * Mathf.Deg2Rad);
             float ny = Mathf.Sin(angle * Mathf.Deg2Rad);
