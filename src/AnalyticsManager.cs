@@ -72,8 +72,7 @@ public class AnalyticsManager : MonoBehaviour
 	public static void LevelStart(string levelID)
 	{
 		CurrentLevelID = levelID;
-		TimeSpan t = DateTime.UtcNow - new System.DateTime(1970, 1, 1);
-		_lastLevelStartTime = (int)t.TotalSeconds;
+		_lastLevelStartTime = (int)(DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;
 
 		// The key appends the level ID, so each level keeps its own open count.
 		int levelOpenCurrentValue = PlayerPrefs.GetInt(CustomEvents.LevelOpenCount.ToString() + levelID, 0);
@@ -88,8 +87,7 @@ public class AnalyticsManager : MonoBehaviour
 
 	public static void LevelEnd()
 	{
-		TimeSpan t_now = DateTime.UtcNow - new System.DateTime(1970, 1, 1);
-		int t_nowSeconds = (int)t_now.TotalSeconds;
+		int t_nowSeconds = (int)(DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;
 
 		// For example, a start at 1000 and an end at 1075 gives 75. Before any LevelStart, the
 		// start is 0 and this is the full epoch seconds.
